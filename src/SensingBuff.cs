@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class SensingBuff : BuffBase
+{
+    /// <summary>
+    /// Stacking keeps the larger value and the larger turn count. ApplyBuff passes values through
+    /// unchanged.
+    /// </summary>
+    public SensingBuff(GrantBuff.eBuffType buffType, float buff_value = 0, int buff_turn = 0) : base(buffType, buff_value, buff_turn) { }
+    public override void DuplicateBuff(float buff_value, int buff_turn)
+    {
+        _buff_value = _buff_value < buff_value ? buff_value : _buff_value;
+        if (_buff_turn < buff_turn)
+        {
+            _buff_turn = buff_turn;
+        }
+    }
+}
