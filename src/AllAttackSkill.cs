@@ -1,5 +1,4 @@
 using Cysharp.Threading.Tasks;
-using Message;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using Message;
-using Skill;
 using UnityEngine;
 using UnityEngine.UI;
 using static DirectionConsumeCardData;
@@ -94,7 +92,7 @@ public class AllImpactSkill : ISkill
         int player_draw_add_cost = 0;
         // player_draw_add_cost comes from the first index GetCostHandCardIndex(1) returns, but
         // every hand index from 0 to n-1 is consumed.
-        var draw_cost_index = handCard.GetCostHandCardIndex(1);
+        var draw_cost_index = handCard.GetCostHandCardIndex(1, true);
         if (draw_cost_index != null)
         {
             player_draw_add_cost = SingletonMonobehaviour<CardManager>.instance.GetCard(handCard.cards_id[draw_cost_index[0]])._card_cost;
@@ -113,7 +111,7 @@ public class AllImpactSkill : ISkill
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(_otherAddDirectionData);
 
             // カード使用演出 & コスト増加
-            var consume_card_direction = new DirectionConsumeCardData(12, hand_card_indexs, 0);
+            var consume_card_direction = new DirectionConsumeCardData(12, hand_card_indexs, 0, false);
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(consume_card_direction);
         }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using Message;
-using Skill;
 using UnityEngine;
 using static ISkill;
 

@@ -1,5 +1,4 @@
 using Cysharp.Threading.Tasks;
-using DictionaryExtensions;
 using TMPro;
 using UnityEngine;
 

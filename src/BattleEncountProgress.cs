@@ -27,7 +27,7 @@ public class BattleEncountProgress{
 
         // The warp buff blocks only new weak encounters, and only when no battle is running yet;
         // boss and strong enemies in the area still join.
-        bool is_telepo = StageManager.instance._ariaNodeManager._playerCore._grantBuff._currentBuffs[(int)CharacterByBuff.eBuffType.TELEPO]._buff_turn > 0 &&
+        bool is_telepo = StageManager.instance._ariaNodeManager._playerCore._grantBuff._currentBuffs[(int)GrantBuff.eBuffType.REDUCE_ENCOUNT]._buff_turn > 0 &&
             !BattleUnitManager.instance.IsBattle();
         
         // Boss and strong checks run even during a warp or the tutorial; only the weak encounter
@@ -103,7 +103,7 @@ public class BattleEncountProgress{
                 // Battle music starts only when the battle list is empty. Once the first weak
                 // enemy is added, later ones in the same loop do not restart it.
                 if(present_enemyCores.Count == 0) {
-                    UtilityDirectionDataCreater.CreatePlayBGM(StageManager.instance.GetBattleBGMType(StageManager.instance.stage_id));
+                    UtilityDirectionDataCreater.CreatePlayBGM(StageManager.instance.GetBattleBGMType(StageManager.instance.stage_id), false);
                 }
                 // New weak enemies are created here each time, unlike strong and boss enemies,
                 // which are taken from the area node.
@@ -175,7 +175,7 @@ public class BattleEncountProgress{
                 // AddBattleEnemy, so it plays once per boss and can follow the normal battle
                 // music.
                 if(BattleUnitManager.instance.battleEnemies.Where(x => x._enemyType == EnemyCore.eEnemyType.BOSS).FirstOrDefault() == null) {
-                    UtilityDirectionDataCreater.CreatePlayBGM(StageManager.instance.GetBossBGMType(StageManager.instance.stage_id));
+                    UtilityDirectionDataCreater.CreatePlayBGM(StageManager.instance.GetBossBGMType(StageManager.instance.stage_id), false);
                 }
                 return_list.Add(encount_enemy);
                 BattleUnitManager.instance.AddBattleEnemy(encount_enemy);
@@ -248,7 +248,7 @@ public class BattleEncountProgress{
                 // This is the same music rule as the weak encounter. It only plays when the boss
                 // step added nothing, since the list is shared.
                 if(present_enemyCores.Count == 0) {
-                    UtilityDirectionDataCreater.CreatePlayBGM(StageManager.instance.GetBattleBGMType(StageManager.instance.stage_id));
+                    UtilityDirectionDataCreater.CreatePlayBGM(StageManager.instance.GetBattleBGMType(StageManager.instance.stage_id), false);
                 }
                 encount_enemies.Add(encount_enemy);
                 BattleUnitManager.instance.AddBattleEnemy(encount_enemy);
@@ -291,7 +291,7 @@ public class BattleEncountProgress{
     /// </summary>
     public void EncountOneGoblin() {
         if(BattleUnitManager.instance.battleEnemies.Count == 0) {
-            UtilityDirectionDataCreater.CreatePlayBGM(StageManager.instance.GetBattleBGMType(0));
+            UtilityDirectionDataCreater.CreatePlayBGM(StageManager.instance.GetBattleBGMType(0), false);
         }
         EnemyCore enemyCore = new EnemyCore(1, 0, EnemyCore.eEnemyType.WEAK);
         List<EnemyCore> list = new List<EnemyCore>();

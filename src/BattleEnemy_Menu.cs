@@ -200,8 +200,8 @@ public class BattleEnemy_Menu : MenuBase
 
                 // In these stages the slot types are shared. Weak enemies use weak slots, strong
                 // enemies use strong or boss slots, and a boss may use strong or boss slots.
-                if (stageId == (int)StageManager.eStageId.STAGE3
-                    || stageId == (int)StageManager.eStageId.STAGE7)
+                if (stageId == (int)Memory_ButtonMenu.eMemoryButtonType.STAGE_3
+                    || stageId == (int)Memory_ButtonMenu.eMemoryButtonType.STAGE_7)
                 {
                     if (enemyType == EnemyCore.eEnemyType.WEAK 
                         && enemySpriteData._enemyType == EnemyCore.eEnemyType.STRONG)

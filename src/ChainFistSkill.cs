@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using Message;
-using Skill;
 using static ISkill;
 
 /// <symmary>

@@ -1,7 +1,5 @@
 using System;
 using Cysharp.Threading.Tasks;
-using Message;
-using Skill;
 using static ISkill;
 
 /// <symmary>

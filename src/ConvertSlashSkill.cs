@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using Message;
-using Skill;
 using static DirectionConsumeCardData;
 using static ISkill;
 
@@ -63,7 +61,7 @@ public class ConvertSlashSkill : ISkill
 
         var handCard = SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore._handCard;
         // A null result means nothing is consumed, and player_draw_add_cost stays 0.
-        var max_cost_card_indexs = handCard.GetCostHandCardIndex(skillData._param[1]);
+        var max_cost_card_indexs = handCard.GetCostHandCardIndex(skillData._param[1], true);
         int player_draw_add_cost = 0;
         if (max_cost_card_indexs != null)
         {
@@ -86,7 +84,7 @@ public class ConvertSlashSkill : ISkill
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(_otherAddDirectionData);
 
             // カード使用演出 & コスト増加
-            var consume_card_direction = new DirectionConsumeCardData(12, max_cost_card_indexs, handCard.cards_id.Count);
+            var consume_card_direction = new DirectionConsumeCardData(12, max_cost_card_indexs, handCard.cards_id.Count, false);
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(consume_card_direction);
         }
 

@@ -75,7 +75,7 @@ public class CostUpSkill : ISkill
         // by max_cost with the current cost as its value, both read after the change, for example
         // {10: 4}.
         DirectionUpdateStatusData directionUpdateData = new DirectionUpdateStatusData(
-            CharacterMasterData.CHARACTER_INDEX.PLAYER, -1,
+            9, -1,
             DirectionUpdateStatusData.eUpdateUIType.COST, pairList_value
         );
 

@@ -83,7 +83,7 @@ public class CreateCardSkill : ISkill
         }
 
         // 設定したカードを生成する
-        StageManager.instance._ariaNodeManager._playerCore._handCard.AddSelectCardsDraw(drawArray);
+        StageManager.instance._ariaNodeManager._playerCore._handCard.AddSelectCardsDraw(drawArray, false);
     }
 
 }

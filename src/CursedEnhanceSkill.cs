@@ -86,7 +86,7 @@ public class CursedEnhanceSkill : ISkill
 
         // メッセージ追加
         string[] mess = TextChanger.CastStringArray(LanguageManager.instance.GetLanguageText(LanguageManager.eLanguageTextType.SKILL_EFFECT_TEXT, skillData._id));
-        SneakingDirectionPlayController.instance.AddDirectionPlayData(new DirectionMessageData(1, mess));
+        SneakingDirectionPlayController.instance.AddDirectionPlayData(new DirectionMessageData(1, mess, false));
 
         PlayerCore playerCore = StageManager.instance._ariaNodeManager._playerCore;
         Dictionary<int, int> levelUpDic = new Dictionary<int, int>();

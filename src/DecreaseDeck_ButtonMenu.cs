@@ -242,7 +242,7 @@ public class DecreaseDeck_ButtonMenu : ButtonMenuBase
         _card_ids.RemoveAt(select_button_index);
         // The button is removed before reselecting so the detail panel shows the card that moved
         // into this slot.
-        SelectRemoveButton(select_button_index);
+        SelectRemoveButton(new int[] { select_button_index });
         ChangeSelectButton();
         // The removed card goes back to the owned-card list's remaining count.
         _possessionCardMenu.AddRemainCard(remove_card_id);

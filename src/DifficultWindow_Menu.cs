@@ -1,5 +1,4 @@
 using Cysharp.Threading.Tasks;
-using DictionaryExtensions;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

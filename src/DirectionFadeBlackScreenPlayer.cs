@@ -42,7 +42,7 @@ public class DirectionFadeBlackScreenPlayer : DirectionPlayerBase
         }
         else if (is_black)
         {
-            sequence = _directionDisplayEffectProgress.DoDisplayFadeIn(MenuInput.eKeyType.NONE, 1.0f, speed);
+            sequence = _directionDisplayEffectProgress.DoDisplayFadeIn(MenuInput.eKeyType.MAX, 1.0f, speed);
         }
         else
         {

@@ -74,7 +74,7 @@ public class DirectionPeekPlayer : DirectionPlayerBase
                 // The portrait is set inside the callback, so it changes only after both beats.
                 _playerSpriteMenu.SetCharacterImage(
                     playerStateData,
-                    is_clear: true);
+                    is_face_change: true);
 
                 _onomatopiaMenu.DisplayPeekOnomatopia(
                     playerStateData._estrus_value,

@@ -76,7 +76,7 @@ public class DirectionPlayerSpriteChangePlayer : DirectionPlayerBase
                     // 立ち絵の表示を設定する
                     _playerSpriteMenu.SetCharacterImage(
                         playerStateData,
-                        is_clear: true);
+                        is_face_change: true);
 
                     // SEを再生する
                     if (directionPlayerSpriteChangeData._is_restraint_direction)
@@ -107,7 +107,7 @@ public class DirectionPlayerSpriteChangePlayer : DirectionPlayerBase
                 // A plain change only swaps the image. The sequence finishes almost at once.
                 _playerSpriteMenu.SetCharacterImage(
                     playerStateData,
-                    is_clear: true);
+                    is_face_change: true);
             });
         }
 

@@ -79,6 +79,6 @@ public class DispelSkill : ISkill
 
         // メッセージ追加
         string[] mess = TextChanger.CastStringArray(LanguageManager.instance.GetLanguageText(LanguageManager.eLanguageTextType.SKILL_EFFECT_TEXT, skillData._id));
-        SneakingDirectionPlayController.instance.AddDirectionPlayData(new DirectionMessageData(1, mess));
+        SneakingDirectionPlayController.instance.AddDirectionPlayData(new DirectionMessageData(1, mess, false));
     }
 }

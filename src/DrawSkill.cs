@@ -92,7 +92,7 @@ public class DrawSkill : ISkill
             // menu reports the deletion is finished, and only then draw. The redraw count is taken
             // from the hand size before the discard.
             list.Add(new DirectionOtherData(act, 17));
-            list.Add(new DirectionConsumeCardData(12, hand_card_indexs));
+            list.Add(new DirectionConsumeCardData(12, hand_card_indexs, 0, false));
 
             // 捨て終わったらHandCard_Menuに捨てる処理が終わったことを返す
             HandCard_Menu handCardMenu = MenuManager.instance.GetMenu<HandCard_Menu>();

@@ -69,7 +69,7 @@ public class EscapeSkill : ISkill
 
         // メッセージ追加
         string[] mess = TextChanger.CastStringArray(LanguageManager.instance.GetLanguageText(LanguageManager.eLanguageTextType.SKILL_EFFECT_TEXT, skillData._id));
-        list.Add(new DirectionMessageData(1, mess));
+        list.Add(new DirectionMessageData(1, mess, false));
 
 
         var playerCore = StageManager.instance._ariaNodeManager._playerCore;

@@ -21,6 +21,7 @@ public class GrantBuff
         DONT_MOVE,
         DONT_ACTION,
         PEEK,
+        ATTACK_COUNTRIBUTION_DESIRE,
         MAX,
     }
 
@@ -68,6 +69,9 @@ public class GrantBuff
         index = 15;
         // The PEEK slot holds a ZPDamageReduceBuff.
         _currentBuffs[index] = new ZPDamageReduceBuff(eBuffType.PEEK, buffValues[index], buffTurns[index]);
+        index = 16;
+        // Nothing grants this slot, so it starts empty instead of reading the arrays.
+        _currentBuffs[index] = new DontActionBuff(eBuffType.ATTACK_COUNTRIBUTION_DESIRE);
     }
 
     public void AddBuff(eBuffType buffType, float buff_value, int buff_turn)

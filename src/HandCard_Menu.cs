@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using static SharedObject;
 
 /// <summary>
 /// Hand-card view over a fixed pool of eight card objects. A slot counts as free while its

@@ -1,4 +1,3 @@
-using DictionaryExtensions;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

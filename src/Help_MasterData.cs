@@ -1,4 +1,3 @@
-using MasterUtility;
 using System;
 using System.Linq;
 using UnityEngine;

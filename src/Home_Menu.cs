@@ -158,7 +158,7 @@ public class Home_Menu : ButtonMenuBase
         // that one is shown.
         ChangeOperateMenu(selectSaveSlotMenu);
 
-        await  selectSaveSlotMenu._Open();
+        await  selectSaveSlotMenu._Open(true);
     }
 
 

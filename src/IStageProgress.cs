@@ -1,4 +1,3 @@
-using CS.Helper;
 
 public interface IStageProgress
 {

@@ -68,7 +68,7 @@ public class LightSkill : ISkill
         var list = new List<DirectionPlayDataBase>();
 
         string[] mess = TextChanger.CastStringArray(LanguageManager.instance.GetLanguageText(LanguageManager.eLanguageTextType.SKILL_EFFECT_TEXT, skillData._id));
-        list.Add(new DirectionMessageData(1, mess));
+        list.Add(new DirectionMessageData(1, mess, false));
 
         // The change is deferred into the playback list, so it happens after the message shows.
         DirectionPlayDataBase healSpotAriaData =

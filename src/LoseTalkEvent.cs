@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PrefabLoader;
+using static PrefabLoader;
 
 public class LoseTalkEvent
 {
@@ -149,7 +149,7 @@ public class LoseTalkEvent
 	{
 		DirectionOtherData directionOtherData = new DirectionOtherData(
 													() => SingletonMonobehaviour<SoundManager>.instance.PlayBGM((SoundManager.eBGMType)bgm_id),
-													(int)DirectionPlayController.eDirectionPlayType.LOSE);
+													(int)LoseDirectionPlayController.eLoseDirectionType.OTHER);
 
 		SingletonMonobehaviour<LoseDirectionPlayController>.instance.AddDirectionPlayData(directionOtherData);
 	}
@@ -158,7 +158,7 @@ public class LoseTalkEvent
 	{
 		DirectionOtherData directionOtherData = new DirectionOtherData(
 													() => SingletonMonobehaviour<SoundManager>.instance.PlaySE((SoundManager.eSEType)se_id),
-													(int)DirectionPlayController.eDirectionPlayType.LOSE);
+													(int)LoseDirectionPlayController.eLoseDirectionType.OTHER);
 
 		SingletonMonobehaviour<LoseDirectionPlayController>.instance.AddDirectionPlayData(directionOtherData);
 
@@ -167,7 +167,7 @@ public class LoseTalkEvent
 	private void ChangeSprite(int sprite_type_index, int sprite_id)
 	{
 		DirectionPlayLoseSpriteChangeData directionPlaySpriteChangeData = new DirectionPlayLoseSpriteChangeData(
-																			(int)LoseDirectionPlayController.eLoseDirectionPlayType.LOSE_SPRITE,
+																			(int)LoseDirectionPlayController.eLoseDirectionType.CHANGE_SPRITE,
 																			sprite_type_index, sprite_id);
 
 		SingletonMonobehaviour<LoseDirectionPlayController>.instance.AddDirectionPlayData(directionPlaySpriteChangeData);
@@ -177,7 +177,7 @@ public class LoseTalkEvent
 	{
 		DirectionPlayDataBase directionPlayDataBase = null;
 
-		directionPlayDataBase = new DirectionLoseZData((int)LoseDirectionPlayController.eLoseDirectionPlayType.LOSE_Z, _stage_id, parameters);
+		directionPlayDataBase = new DirectionLoseZData((int)LoseDirectionPlayController.eLoseDirectionType.Z_MOVE, _stage_id, parameters);
 
 		SingletonMonobehaviour<LoseDirectionPlayController>.instance.AddDirectionPlayData(directionPlayDataBase);
 	}
@@ -190,7 +190,7 @@ public class LoseTalkEvent
 		}
 
 		DirectionFadeBlackScreenData directionFadeBlackScreenData = new DirectionFadeBlackScreenData(
-																		(int)LoseDirectionPlayController.eLoseDirectionPlayType.LOSE_BLACK_SCREEN,
+																		(int)LoseDirectionPlayController.eLoseDirectionType.FADE_SCREEN,
 																		play_other_direction_count, is_fade_out, true);
 
 		SingletonMonobehaviour<LoseDirectionPlayController>.instance.AddDirectionPlayData(directionFadeBlackScreenData);

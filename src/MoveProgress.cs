@@ -1,5 +1,4 @@
 using UnityEngine;
-using CS.Helper;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -40,7 +39,7 @@ public class MoveProgress
                 SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._possessionCardData.CalculateExp(total_exp);
 
                 string message = SingletonMonobehaviour<LanguageManager>.instance.GetLanguageText(LanguageManager.eLanguageTextType.SYSTEM_TEXT, 107, total_exp);
-                DirectionMessageData directionMessageData = new DirectionMessageData(1, new string[]{message});
+                DirectionMessageData directionMessageData = new DirectionMessageData(1, new string[]{message}, false);
                 SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionMessageData);
 
                 // Computed now, while the enemy list is still filled, because the list is cleared

@@ -157,7 +157,7 @@ public class PlayerBadState_ButtonMenu : ButtonMenuBase
         // Icons and buttons are inserted at the same index, so the icon's index is also its
         // button's index.
         int index = _badStatusIcons.IndexOf(item);
-        SelectRemoveButton(index);
+        SelectRemoveButton(new int[] { index });
 
         _badStatusIcons.Remove(item);
     }

@@ -27,7 +27,7 @@ public class PlayerBuff_Menu : MenuBase
 
         // Must exceed the largest eBuffType value, because SetBuffText indexes the pool by
         // (int)buffType without a bounds check.
-        const int _buff_texts_amount = 16;
+        const int _buff_texts_amount = 17;
 
         _playerBuffTexts = new TextMeshProUGUI[_buff_texts_amount];
 

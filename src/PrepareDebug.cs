@@ -40,7 +40,7 @@ public class PrepareDebug : DebugBase
             // 場所を変更
             GameDataManager.instance._currentPlayerData._progressData.SetPlaceProgress((ProgressData.ePlaceType)x);
             MenuManager.instance.GetMenu<Prepare_ButtonMenu>().UpdateMap();
-        }, (int)ProgressData.ePlaceType.Max, (x) => "場所：" + ((ProgressData.ePlaceType)x).ToString(),
+        }, (int)ProgressData.ePlaceType.MAX, (x) => "場所：" + ((ProgressData.ePlaceType)x).ToString(),
         (int)GameDataManager.instance._currentPlayerData._progressData._placeType);
 
         // The amount runs from 0 to 9998 and starts at 0 on each rebuild. Pressing the label

@@ -79,19 +79,19 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 	{
 		if (SingletonMonobehaviour<MenuInput>.instance.GetButton(MenuInput.eKeyType.UP_ARROW))
 		{
-			SelectNearButton(SoundManager.eSEType.SELECT_01, is_horizon: false, is_plus: true);
+			SelectNearButton(SoundManager.eSEType.SELECT_01, is_vector_x: false, is_vector_plus: true);
 		}
 		else if (SingletonMonobehaviour<MenuInput>.instance.GetButton(MenuInput.eKeyType.DOWN_ARROW))
 		{
-			SelectNearButton(SoundManager.eSEType.SELECT_01, is_horizon: false, is_plus: false);
+			SelectNearButton(SoundManager.eSEType.SELECT_01, is_vector_x: false, is_vector_plus: false);
 		}
 		else if (SingletonMonobehaviour<MenuInput>.instance.GetButton(MenuInput.eKeyType.RIGHT_ARROW))
 		{
-			SelectNearButton(SoundManager.eSEType.SELECT_01, is_horizon: true, is_plus: true);
+			SelectNearButton(SoundManager.eSEType.SELECT_01, is_vector_x: true, is_vector_plus: true);
 		}
 		else if (SingletonMonobehaviour<MenuInput>.instance.GetButton(MenuInput.eKeyType.LEFT_ARROW))
 		{
-			SelectNearButton(SoundManager.eSEType.SELECT_01, is_horizon: true, is_plus: false);
+			SelectNearButton(SoundManager.eSEType.SELECT_01, is_vector_x: true, is_vector_plus: false);
 		}
 		else if (SingletonMonobehaviour<MenuInput>.instance.GetButton(MenuInput.eKeyType.DECISION))
 		{
@@ -200,7 +200,7 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 			return;
 		}
 		// The tutorial always starts with stage id 99 and a not-cleared state.
-		SneakingPartData sneakingPartData = new SneakingPartData(99, is_clear: false, null, null);
+		SneakingPartData sneakingPartData = new SneakingPartData(99, is_memory: false, null, null);
 		SingletonMonobehaviour<PartController>.instance.ChangePart(PartController.ePartType.TUTORIAL, sneakingPartData);
 	}
 
@@ -213,7 +213,7 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 		{
 			return;
 		}
-		SneakingPartData sneakingPartData = new SneakingPartData(stage_id, is_clear: false, null, null);
+		SneakingPartData sneakingPartData = new SneakingPartData(stage_id, is_memory: false, null, null);
 		SingletonMonobehaviour<PartController>.instance.ChangePart(PartController.ePartType.SNEAKING, sneakingPartData);
 	}
 
@@ -230,7 +230,7 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 	{
 		DecisionWindow_Menu decisionMenu = SingletonMonobehaviour<MenuManager>.instance.GetMenu<DecisionWindow_Menu>();
 		string doNotOpenTutorialWarpMessage = SingletonMonobehaviour<LanguageManager>.instance.GetLanguageText(LanguageManager.eLanguageTextType.SYSTEM_TEXT, 200000);
-		await decisionMenu.Open(doNotOpenTutorialWarpMessage, is_close_text: true);
+		await decisionMenu.Open(doNotOpenTutorialWarpMessage, is_wait_open: true);
 		await decisionMenu.WaitUntilClose();
 		// After the window closes, the map and the selection frame are rebuilt from the current
 		// progress data.
@@ -248,7 +248,7 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 	{
 		DecisionWindow_Menu decisionMenu = SingletonMonobehaviour<MenuManager>.instance.GetMenu<DecisionWindow_Menu>();
 		string closeText = SingletonMonobehaviour<TextAssetManager>.instance.GetSystemMessage(200019);
-		await decisionMenu.Open(closeText, is_close_text: true);
+		await decisionMenu.Open(closeText, is_wait_open: true);
 		await decisionMenu.WaitUntilClose();
 		SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._progressData.SetEventProgress(1);
 	}
@@ -260,7 +260,7 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 		_is_set_advaice_message_flag = false;
 		DecisionWindow_Menu adviceMenu = SingletonMonobehaviour<MenuManager>.instance.GetMenu<DecisionWindow_Menu>();
 		string closeText = SingletonMonobehaviour<TextAssetManager>.instance.GetSystemMessage(200020);
-		await adviceMenu.Open(closeText, is_close_text: true);
+		await adviceMenu.Open(closeText, is_wait_open: true);
 		await adviceMenu.WaitUntilClose();
 	}
 

@@ -77,7 +77,7 @@ public class RushChargeSkill : ISkill
         }
 
         // 設定したカードを生成する
-        StageManager.instance._ariaNodeManager._playerCore._handCard.AddSelectCardsDraw(createCards);
+        StageManager.instance._ariaNodeManager._playerCore._handCard.AddSelectCardsDraw(createCards, false);
     }
 
 }

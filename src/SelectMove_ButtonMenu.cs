@@ -277,8 +277,8 @@ public class SelectMove_ButtonMenu : ButtonMenuBase, ITutorialMenu
         // Valid also enlarges the minimap; InitialScale below undoes that once the menu finishes.
         Valid();
         await Utility.WaitGeneralProcess(
-            checkDoEndMethod: () => !_is_active,
-            endProcessMethod: () => _is_active = false);
+            null_termination_flag_func: () => !_is_active,
+            termination_processing: () => _is_active = false);
 
         _miniMapMenu.InitialScale();
         await Close();

@@ -85,7 +85,7 @@ public class SelectSaveSlot_Menu : ButtonMenuBase
         _select_row = buttton_no;
         _select_button_index = _select_row;
 
-        MoveButtonRow(is_initial_select_botton: true);
+        MoveButtonRow(is_next_row: true);
 
         await base.Open(true);
     }

@@ -186,8 +186,8 @@ public class SelectTarget_ButtonMenu : ButtonMenuBase, ITutorialMenu
     public async UniTask<int> WaitUntilClose()
     {
         await Utility.WaitGeneralProcess(
-            checkDoEndMethod: () => !_is_active,
-            endProcessMethod: () => _is_active = false);
+            null_termination_flag_func: () => !_is_active,
+            termination_processing: () => _is_active = false);
 
         await Close();
  

@@ -1,8 +1,6 @@
 using Cysharp.Threading.Tasks;
 using System;
 using UnityEngine;
-using static DamageProcessController;
-using static Definitions;
 using static ISkill;
 using static Skill_MasterData;
 using static SkillManager;

@@ -2,8 +2,6 @@ using Cysharp.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using static DamageProcessController;
-using static Definitions;
 using static ISkill;
 using static Skill_MasterData;
 using static SkillManager;
@@ -68,13 +66,13 @@ public class SeparateSkill : ISkill
         if (stageStrongEnemyCount > _max_stage_enemy_count || ariaStrongEnemyCount > _max_aria_enemy_count)
         {
             string[] message = { SingletonMonobehaviour<LanguageManager>.instance.GetLanguageText(LanguageManager.eLanguageTextType.SYSTEM_TEXT, 200008) };
-            directionDataList.Add(new DirectionMessageData(1, message));
+            directionDataList.Add(new DirectionMessageData(1, message, false));
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionDataList);
             return;
         }
 
         string[] languageText = TextChanger.CastStringArray(SingletonMonobehaviour<LanguageManager>.instance.GetLanguageText(LanguageManager.eLanguageTextType.SKILL_EFFECT_TEXT, skillData._id));
-        directionDataList.Add(new DirectionMessageData(1, languageText));
+        directionDataList.Add(new DirectionMessageData(1, languageText, false));
 
         // Spawning is deferred into a direction action so it runs in order after the effect
         // message plays.
@@ -92,7 +90,7 @@ public class SeparateSkill : ISkill
             SingletonMonobehaviour<MenuManager>.instance.GetMenu<MiniMap_Menu>().UpdateMiniMap();
         };
 
-        directionDataList.Add(new DirectionOtherData(action));
+        directionDataList.Add(new DirectionOtherData(action, 17));
 
         SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionDataList);
     }

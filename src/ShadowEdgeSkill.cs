@@ -2,8 +2,6 @@ using Cysharp.Threading.Tasks;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using static DamageProcessController;
-using static Definitions;
 using static ISkill;
 using static Skill_MasterData;
 using static SkillManager;
@@ -108,7 +106,7 @@ public class ShadowEdgeSkill : ISkill
             playerCore._hideParam.SetHideParam(playerCore._hideParam.hide_param - half_hide);
             // Reactive stealth is synced to the reduced value so that both stay equal.
             playerCore._hideParam.SetReactiveHideParam(playerCore._hideParam.hide_param);
-        });
+        }, 17);
         SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionData);
 
         // 直接ダメージ攻撃

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Manager;
 
 /// <summary>
 /// Builds the slime attack sequence: one hit per entry in the damage array, each with fade, sound,
@@ -27,7 +26,7 @@ public class SlimeZDamageDirection : IDirectionZDamage
 
         //スキルテーブル
         Skill_MasterData skill_table = MasterDataManager.instance.GetMasterData<Skill_MasterData>();
-        Data.Skill_MasterData skill_data = skill_table.GetData(skill_id);
+        Skill_MasterData.SkillData skill_data = skill_table.GetData(skill_id);
         int z_se_id = skill_data._skill_se_id;
         PlayerStateData playerStateData = directionZPDamageData._playerStateData;
         //シーケンス作成

@@ -390,7 +390,7 @@ public class SneakingAction_ButtonMenu : ButtonMenuBase, ITutorialMenu
 
         PlayerCore player = StageManager.instance._ariaNodeManager._playerCore;
         //決められたカードをドローする
-        player._handCard.AddSelectCardsDraw(card_ids);
+        player._handCard.AddSelectCardsDraw(card_ids, false);
 
         //ドローカードをフォーカスする操作制御
         var drawDirectionData = new DirectionDrawCardData(13, new Card[] { }, new Card[] { }, player._handCard.cards_id.Count, input_text_id);

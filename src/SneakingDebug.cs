@@ -31,7 +31,7 @@ public class SneakingDebug : DebugBase
         // time it is drawn.
         _debugButtons[1] = new DebugButton(DebugButton.eDebugButtonType.UP_DOWN, null, (int x) =>
         {
-            SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore._handCard.AddSelectCardsDraw(new int[] { x });
+            SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore._handCard.AddSelectCardsDraw(new int[] { x }, false);
         }, SingletonMonobehaviour<MasterDataManager>.instance.GetMasterData<Card_MasterData>().GetDataCount(), (id) => "ID:" + id + " " + SingletonMonobehaviour<CardManager>.instance.GetCard(id)._name, 0);
 
         // This only stores 0 or 1. The restraint type is offset by stage_id*2, so on stage 3 a
@@ -63,7 +63,7 @@ public class SneakingDebug : DebugBase
             Dictionary<int, int> value = new Dictionary<int, int>();
             value.Add(playerCore.max_cost, playerCore.cost);
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(new DirectionUpdateStatusData(
-                (int)DirectionPlayDataBase.ePlayerOrder.Me, -1, DirectionUpdateStatusData.eUpdateUIType.COST, value));
+                (int)SneakingDirectionPlayController.eSneakingDirectionType.UI_STATUS, -1, DirectionUpdateStatusData.eUpdateUIType.COST, value));
         }, (int)GrantBadStatus.eBadStateType.MAX, (x) => "コスト" + x + "回復", 0);
 
         // The range is 0 to max_hp-1, with max_hp read when the buttons are built. The HP update
@@ -76,7 +76,7 @@ public class SneakingDebug : DebugBase
             Dictionary<int, int> value = new Dictionary<int, int>();
             value.Add(playerCore._status._max_hp, x);
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(new DirectionUpdateStatusData(
-                (int)DirectionPlayDataBase.ePlayerOrder.Me, -1, DirectionUpdateStatusData.eUpdateUIType.HP, value));
+                (int)SneakingDirectionPlayController.eSneakingDirectionType.UI_STATUS, -1, DirectionUpdateStatusData.eUpdateUIType.HP, value));
         }, SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore._status._max_hp,
         (x) => "HP" + x + "に変更", 0);
 
@@ -89,11 +89,11 @@ public class SneakingDebug : DebugBase
             Dictionary<int, int> value = new();
             value.Add(x, x);
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(new DirectionUpdateStatusData(
-                (int)DirectionPlayDataBase.ePlayerOrder.Me, -1, DirectionUpdateStatusData.eUpdateUIType.ZP, value));
+                (int)SneakingDirectionPlayController.eSneakingDirectionType.UI_STATUS, -1, DirectionUpdateStatusData.eUpdateUIType.ZP, value));
 
             // 血を付ける
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.
-                AddDirectionPlayData(new DirectionPlayerSpriteChangeData((int)DirectionPlayerSpriteChangeData.eOrderType.SPRITE,
+                AddDirectionPlayData(new DirectionPlayerSpriteChangeData((int)SneakingDirectionPlayController.eSneakingDirectionType.PLAYER_SPRITE,
                 SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore,
                 -1, x == 100));
         }, SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._progressData._difficultyData._max_zp_gauge,

@@ -97,7 +97,7 @@ public class SneakingMessage_Menu : MenuBase
         // Kill(true) completes running tweens so their end state is applied before the new fade
         // starts.
         headTextObj.fadeTween.Kill(true);
-        headTextObj.fadeTween = UITween.DoFade(headTextObj._textCanvasGroup, 0, _fade_in_text_time / speed);
+        headTextObj.fadeTween = UITween.DoFade(headTextObj._textCanvasGroup, 0, _fade_in_text_time / speed, Ease.Flash);
         headTextObj._text.text = "";
         headTextObj._clear_count = 0f;
         headTextObj.moveTween.Kill(true);
@@ -120,7 +120,7 @@ public class SneakingMessage_Menu : MenuBase
         foreach (var textObj in _useTextObjs)
         {
             textObj.moveTween.Kill(true);
-            textObj.moveTween = UITween.DoMove(textObj._textRect, new Vector2(0f, -_message_distance) * count + _initialPos, _fade_in_text_time);
+            textObj.moveTween = UITween.DoMove(textObj._textRect, new Vector2(0f, -_message_distance) * count + _initialPos, _fade_in_text_time, Ease.Flash);
             count++;
         }
     }
@@ -180,7 +180,7 @@ public class SneakingMessage_Menu : MenuBase
         }
 
         textObj.fadeTween.Kill(true);
-        textObj.fadeTween = UITween.DoFade(textObj._textCanvasGroup, 1, _fade_in_text_time / speed);
+        textObj.fadeTween = UITween.DoFade(textObj._textCanvasGroup, 1, _fade_in_text_time / speed, Ease.Flash);
 
         await WaitClearMessage(textObj, speed);
     }

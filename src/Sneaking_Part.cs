@@ -182,7 +182,7 @@ public class Sneaking_Part : PartBase
         Sprite backgraundSprite = SingletonMonobehaviour<SpriteManager>.instance.GetSprite(p_background_id, eSpriteAssetType.SNEAKING_BACKGROUND);
         backGround.SetBackgroundSprite(backgraundSprite);
         //スニーキング背景を開く
-        await backGround.Open(openInitial: true);
+        await backGround.Open(is_wait_open: true);
 
         //前方向ミニマップ
         MiniMap_Menu miniMap = SingletonMonobehaviour<MenuManager>.instance.GetMenu<MiniMap_Menu>();
@@ -209,8 +209,8 @@ public class Sneaking_Part : PartBase
         sneakingMenu.SetRxClass(selectUseCardMenu._focusCardText);
 
         //アニメーションしながら表示
-        await _sneakingActionMenu.Open(openInitial: true);
-        await sneakingMenu.Open(openInitial: true);
+        await _sneakingActionMenu.Open(is_wait_open: true);
+        await sneakingMenu.Open(is_wait_open: true);
         await miniMap.Open(stage_id, true);
 
         await playerSpriteMenu.Open(true);
@@ -219,7 +219,7 @@ public class Sneaking_Part : PartBase
         // The player sprite is set immediately so the first frame already shows the character,
         // without a transition.
         DirectionPlayerSpriteChangeData playerSpriteData = new(8, playerCore, -1, false, false, false);
-        playerSpriteMenu.SetCharacterImage(playerSpriteData._playerStateData, immidiate: true);
+        playerSpriteMenu.SetCharacterImage(playerSpriteData._playerStateData, is_face_change: true);
         await playerStatusMenu.Open(playerCore);
         await battleEnemyMenu.Open(true);
         await damageDisplayMenu.Open(true);

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Manager;
 
 /// <summary>
 /// Builds the spanking attack sequence: one hit using only the first damage value, framed by pose
@@ -26,7 +25,7 @@ public class SpankingZDamageDirection : IDirectionZDamage
 
         //スキルテーブル
         Skill_MasterData skill_table = MasterDataManager.instance.GetMasterData<Skill_MasterData>();
-        Data.Skill_MasterData skill_data = skill_table.GetData(skill_id);
+        Skill_MasterData.SkillData skill_data = skill_table.GetData(skill_id);
         int z_se_id = skill_data._skill_se_id;
         PlayerStateData playerStateData = directionZPDamageData._playerStateData;
 

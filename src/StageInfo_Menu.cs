@@ -30,7 +30,7 @@ public class StageInfo_Menu : MenuBase
         // ステージで出る敵をIDの小さい順にすべて取得
         CharacterStatus_MasterData.CharacterStatusData[] statusDatas =
             SingletonMonobehaviour<MasterDataManager>.instance.
-            GetMasterData<CharacterStatus_MasterData>().GetDatas(valiation_id: stage_id).
+            GetMasterData<CharacterStatus_MasterData>().GetDatas(stage_id: stage_id).
             OrderBy(x => x._id).ToArray();
 
         // Stages 1 and 5 show no fifth enemy; this id check overrides whatever the loop wrote to

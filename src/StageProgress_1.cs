@@ -1,4 +1,3 @@
-using CS.Helper;
 
 public class StageProgress_1 : IStageProgress
 {

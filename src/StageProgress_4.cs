@@ -166,7 +166,7 @@ public class StageProgress_4 : IStageProgress
                 message = SingletonMonobehaviour<TextAssetManager>.instance.GetSystemMessage(210001);
             }
 
-            directionData.Add(new DirectionMessageData(1, new[] { message }));
+            directionData.Add(new DirectionMessageData(1, new[] { message }, false));
 
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionData);
         }

@@ -168,7 +168,7 @@ public class StageProgress_6 : IStageProgress
             string[] trap_message = new string[] { SingletonMonobehaviour<LanguageManager>.instance.GetLanguageText(
                         LanguageManager.eLanguageTextType.SYSTEM_TEXT, 200015) };
             //人力でメッセージを設定して演出を動かす。
-            DirectionPlayDataBase directionPlayData = new DirectionMessageData(1, trap_message);
+            DirectionPlayDataBase directionPlayData = new DirectionMessageData(1, trap_message, false);
             //設定した内容を演出再生データに追加
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionPlayData);
         }
@@ -200,7 +200,7 @@ public class StageProgress_6 : IStageProgress
                 string[] trap_message = new string[] { SingletonMonobehaviour<LanguageManager>.instance.GetLanguageText(
                             LanguageManager.eLanguageTextType.SYSTEM_TEXT, 200016) };
                 //人力でメッセージを設定して演出を動かす。
-                DirectionPlayDataBase directionPlayData = new DirectionMessageData(1, trap_message);
+                DirectionPlayDataBase directionPlayData = new DirectionMessageData(1, trap_message, false);
                 //設定した内容を演出再生データに追加
                 SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionPlayData);
 

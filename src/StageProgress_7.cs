@@ -77,7 +77,7 @@ public class StageProgress_7 : IStageProgress
             BattleEnemy_Menu battleEnemyMenu = SingletonMonobehaviour<MenuManager>.instance.GetMenu<BattleEnemy_Menu>();
             battleEnemyMenu.SetEnemyVPValue(target_id, _yulia_vp);
             battleEnemyMenu.ChangeEnemySprite(36, target_id);
-        });
+        }, 17);
         List<DirectionPlayDataBase> directionPlayDatas = new List<DirectionPlayDataBase>()
         {
             directionOtherData,
@@ -86,7 +86,7 @@ public class StageProgress_7 : IStageProgress
         {
             SingletonMonobehaviour<LanguageManager>.instance.GetLanguageText(LanguageManager.eLanguageTextType.SYSTEM_TEXT, 200017),
         };
-        directionPlayDatas.Add(new DirectionMessageData(1, messages));
+        directionPlayDatas.Add(new DirectionMessageData(1, messages, false));
         SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionPlayDatas);
     }
     /// <summary>
@@ -107,7 +107,7 @@ public class StageProgress_7 : IStageProgress
         int target_id = SingletonMonobehaviour<BattleUnitManager>.instance.battleEnemies.IndexOf(bossEnemy);
         DirectionOtherData directionOtherData = new DirectionOtherData(() => {
             SingletonMonobehaviour<MenuManager>.instance.GetMenu<BattleEnemy_Menu>().ChangeEnemySprite(35, target_id);
-        });
+        }, 17);
         List<DirectionPlayDataBase> directionPlayDatas = new List<DirectionPlayDataBase>()
         {
             directionOtherData,
@@ -182,7 +182,7 @@ public class StageProgress_7 : IStageProgress
             {
                 SingletonMonobehaviour<LanguageManager>.instance.GetLanguageText(LanguageManager.eLanguageTextType.SYSTEM_TEXT, 200018),
             };
-            DirectionMessageData directionMessageData = new DirectionMessageData(1, messages);
+            DirectionMessageData directionMessageData = new DirectionMessageData(1, messages, false);
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionMessageData);
             //先制攻撃を行い、ゲージを減らさせた後に行動予定スキルを更新
             strongEnemy.DoAction();
@@ -197,7 +197,7 @@ public class StageProgress_7 : IStageProgress
                     Skill_MasterData.SkillData skillData = strongEnemy.DecideSkill();
                     int targetSpriteNumber = SingletonMonobehaviour<BattleUnitManager>.instance.battleEnemies.IndexOf(strongEnemy);
                     SingletonMonobehaviour<MenuManager>.instance.GetMenu<BattleEnemy_Menu>().SetActionBubble(targetSpriteNumber, skillData);
-                });
+                }, 17);
                 SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionOtherData);
             }
         }

@@ -2,8 +2,6 @@ using Cysharp.Threading.Tasks;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using static DamageProcessController;
-using static Definitions;
 using static ISkill;
 using static Skill_MasterData;
 using static SkillManager;

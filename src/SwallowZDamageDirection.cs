@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Manager;
 
 /// <summary>
 /// Builds the swallow attack sequence: three rounds of two hits each, with a pose change after
@@ -32,7 +31,7 @@ public class SwallowZDamageDirection : IDirectionZDamage
 
         //スキルテーブル
         Skill_MasterData skill_table = MasterDataManager.instance.GetMasterData<Skill_MasterData>();
-        Data.Skill_MasterData skill_data = skill_table.GetData(skill_id);
+        Skill_MasterData.SkillData skill_data = skill_table.GetData(skill_id);
         int z_se_id = skill_data._skill_se_id;
         PlayerStateData playerStateData = directionZPDamageData._playerStateData;
 

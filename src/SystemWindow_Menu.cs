@@ -156,13 +156,13 @@ public class SystemWindow_Menu : ButtonMenuBase
         /*––––––– ボタンの更新 –––––––*/
         if (SingletonMonobehaviour<MenuInput>.instance.GetButton(MenuInput.eKeyType.DOWN_ARROW))
         {
-            SelectNextButton(SoundManager.eSEType.SELECT_01,is_set_direction:false);
+            SelectNextButton(SoundManager.eSEType.SELECT_01,is_beside_count:false);
             return;
         }
 
         if (SingletonMonobehaviour<MenuInput>.instance.GetButton(MenuInput.eKeyType.UP_ARROW))
         {
-            SelectBackButton(SoundManager.eSEType.SELECT_01,is_set_direction:false);
+            SelectBackButton(SoundManager.eSEType.SELECT_01,is_beside_count:false);
             return;
         }
 

@@ -70,13 +70,13 @@ public class TalkChoiceWindow_Menu : ButtonMenuBase
 
         if (SingletonMonobehaviour<TalkChoiceInput>.instance.GetButton(TalkChoiceInput.eKeyType.DOWN_ARROW))
         {
-            SelectNextButton(SoundManager.eSEType.SELECT_01,is_set_direction:false);
+            SelectNextButton(SoundManager.eSEType.SELECT_01,is_beside_count:false);
             return;
         }
 
         if (SingletonMonobehaviour<TalkChoiceInput>.instance.GetButton(TalkChoiceInput.eKeyType.UP_ARROW))
         {
-            SelectBackButton(SoundManager.eSEType.SELECT_01,is_set_direction:false);
+            SelectBackButton(SoundManager.eSEType.SELECT_01,is_beside_count:false);
             return;
         }
         

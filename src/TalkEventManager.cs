@@ -342,7 +342,7 @@ public class TalkEventManager : SingletonMonobehaviour<TalkEventManager>
             }
             // The after-event is queued after every direction above, so the boss battle or clear
             // flag comes only after the talk has played.
-            DirectionOtherData directionOtherData = new DirectionOtherData(DoAfterEvent(stageEventType));
+            DirectionOtherData directionOtherData = new DirectionOtherData(DoAfterEvent(stageEventType), 17);
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionOtherData);
             if(IsSave)Save();
         }
@@ -359,7 +359,7 @@ public class TalkEventManager : SingletonMonobehaviour<TalkEventManager>
         // parsed.
         DirectionOtherData directionOtherData = new DirectionOtherData(() => {
             SingletonMonobehaviour<GameDataManager>.instance.CheckPointSave();
-        });
+        }, 17);
         SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionOtherData);
     }
     #region トーク再生用の処理
@@ -433,7 +433,7 @@ public class TalkEventManager : SingletonMonobehaviour<TalkEventManager>
                 false, 
                 playerCore._damage.IsDeath(), 
                 TextAssetManager.eSystemMessageType.BAD_STATE_ATTACK_HIT);
-            directionPlayDatas.Add(new DirectionMessageData(1, messages));
+            directionPlayDatas.Add(new DirectionMessageData(1, messages, false));
         }
         Dictionary<int, int> levelAndExperiences = new Dictionary<int, int>();
         //上半身拘束のときは下半身・全身拘束の表示も更新する
@@ -519,7 +519,7 @@ public class TalkEventManager : SingletonMonobehaviour<TalkEventManager>
         DirectionOtherData directionOtherData = new DirectionOtherData(() => {
             SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._progressData.SetChapter(chapter);
             SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._progressData.SetEventProgress(progress);
-        });
+        }, 17);
         SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionOtherData);
     }
     private void DisplayCheckWindow(string message)
@@ -535,7 +535,7 @@ public class TalkEventManager : SingletonMonobehaviour<TalkEventManager>
     {
         List<DirectionPlayDataBase> directionPlayDatas = new List<DirectionPlayDataBase>();
         string message = SingletonMonobehaviour<LanguageManager>.instance.GetLanguageText(LanguageManager.eLanguageTextType.SYSTEM_TEXT, 200010);
-        directionPlayDatas.Add(new DirectionMessageData(1, new string[] {message}));
+        directionPlayDatas.Add(new DirectionMessageData(1, new string[] {message}, false));
         PlayerCore playerCore = SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore;
         PlayerStateData playerStateData = new PlayerStateData(playerCore);
         directionPlayDatas.Add(new DirectionStruggleDamageData(7, 0, playerStateData, false, playerCore._grantBadStatus._restraintType,true));
@@ -559,16 +559,16 @@ public class TalkEventManager : SingletonMonobehaviour<TalkEventManager>
                 _talk_id = talk_id,
                 _is_memory = Sneaking_Part._is_memory,
             };
-            // An END value clears the stored sneaking data and marks the talk as the end of the
+            // An END value (1) clears the stored sneaking data and marks the talk as the end of the
             // sneaking part.
-            if (is_continue_sneaking == (int)SneakingData.eIsFinish.END)
+            if (is_continue_sneaking == 1)
             {
                 SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._sneakingData.ClearData();
                 changeTalkSneakingData._is_finish_sneaking_part = true;
             }
             TalkPartOpenData talkPartOpenData = new TalkPartOpenData(-1, -1, changeTalkSneakingData);
             SingletonMonobehaviour<PartController>.instance.ChangePart(PartController.ePartType.TALK, talkPartOpenData);
-        });
+        }, 17);
         SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionOtherData);
     }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Random = UnityEngine.Random;
-using CS.Helper;
 using UnityEngine;
 
 /// <summary>

@@ -116,14 +116,14 @@ public class TurnProgress
 
 
         #region ターンの経過処理
-        // Flags are cleared before the status checks, so HARDENING and DONT_MOVE can set the
+        // Flags are cleared before the status checks, so DONT_ACTION and DONT_MOVE can set the
         // action-complete flag again for the coming turn.
         _is_player_action_complete_flag = false;
         _is_player_move_flag = false;
         playerCore._grantBuff.TurnCountBuffs();
 
         // 硬化状態で動けない際の処理
-        if(playerCore._grantBuff._currentBuffs[(int)GrantBuff.eBuffType.HARDENING].IsBuff())
+        if(playerCore._grantBuff._currentBuffs[(int)GrantBuff.eBuffType.DONT_ACTION].IsBuff())
         {
             // Setting the flag means the player skips acting next turn.
             SetPlayerActionCompleteFlag();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CS.Helper;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using System.Linq;
@@ -42,7 +41,7 @@ public class UseCardProgress
         playerCore._grantBadStatus.DoEffectBadStatus(BadStatusBase.eBadStateEffectType.Z_DAMAGE);
 
         // 硬化状態の場合ここで行動しなくなる
-        if(playerCore._grantBuff._currentBuffs[(int)GrantBuff.eBuffType.HARDENING].IsBuff())
+        if(playerCore._grantBuff._currentBuffs[(int)GrantBuff.eBuffType.DONT_ACTION].IsBuff())
         {
             List<DirectionPlayDataBase> directionPlayData = new List<DirectionPlayDataBase>();
             string message = SingletonMonobehaviour<LanguageManager>.instance.GetLanguageText(LanguageManager.eLanguageTextType.SYSTEM_TEXT, 200009);

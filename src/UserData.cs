@@ -1,4 +1,3 @@
-using Message;
 using static BadStateSettingsWindow_Menu;
 using static SystemWindow_Menu;
 

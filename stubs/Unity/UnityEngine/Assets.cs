@@ -1,0 +1,68 @@
+// Stand-in for Unity's asset and component types that hold state and draw or play nothing: Sprite,
+// Texture, Texture2D, Material, TextAsset, AudioClip, CanvasGroup, AudioSource and ParticleSystem.
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+        public Rect rect { get; set; }
+        public Texture2D texture { get; set; } = new Texture2D();
+    }
+
+    public class Material : Object { }
+
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+        public override string ToString() => text;
+    }
+
+    public class AudioClip : Object { }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool isPlaying { get; private set; }
+        /// <summary>The clip last started by PlayOneShot.</summary>
+        public AudioClip lastOneShot { get; private set; }
+
+        public void Play() => isPlaying = clip != null;
+        public void Stop() => isPlaying = false;
+        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+    }
+
+    public class ParticleSystem : Component
+    {
+        private float _simulation_speed = 1f;
+
+        public MainModule main => new MainModule(this);
+
+        public struct MainModule
+        {
+            private readonly ParticleSystem _owner;
+            internal MainModule(ParticleSystem owner) { _owner = owner; }
+            public float simulationSpeed { get => _owner._simulation_speed; set => _owner._simulation_speed = value; }
+        }
+    }
+}

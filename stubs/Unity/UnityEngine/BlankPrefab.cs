@@ -1,0 +1,135 @@
+// Stand-in for the prefabs that Addressables would load: a blank prefab hands out any concrete component a
+// script asks it for, with its serialized fields as an unwired prefab leaves them (lists and arrays empty,
+// references to engine objects filled with blank objects of the declared type). A prefab file under the
+// project (JSON: "m_Script" names the script, other keys set its serialized fields; an object value makes a
+// blank child holding the field's type or its own "m_Script") gives the fields a menu needs beyond that.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+    internal static class BlankPrefab
+    {
+        private const int MAX_DEPTH = 4;
+
+        internal static GameObject Create(string name)
+        {
+            return new GameObject(name, true) { _blank = true };
+        }
+
+        internal static bool CanAdd(Type type)
+        {
+            return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !typeof(Transform).IsAssignableFrom(type);
+        }
+
+        /// <summary>Fills the null references and collections of a component's serialized fields.</summary>
+        internal static void Fill(Component component, int depth)
+        {
+            foreach (var field in PrefabCopier.SerializedFields(component.GetType()))
+            {
+                if (field.GetValue(component) != null) continue;
+                object blank = MakeBlank(field.FieldType, field.Name, component.gameObject, depth);
+                if (blank != null) field.SetValue(component, blank);
+            }
+        }
+
+        private static object MakeBlank(Type type, string name, GameObject owner, int depth)
+        {
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (type == typeof(GameObject)) return Child(name, owner);
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                if (!CanAdd(type) && type != typeof(RectTransform) && type != typeof(Transform)) return null;
+                var child = Child(name, owner);
+                if (!CanAdd(type)) return child.transform;
+                if (typeof(MonoBehaviour).IsAssignableFrom(type) && depth >= MAX_DEPTH) return null;
+                var component = child.AddComponentUnfilled(type);
+                Fill(component, depth + 1);
+                EngineLoop.Added(component);
+                return component;
+            }
+            if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var asset = (Object)Activator.CreateInstance(type);
+                asset.name = name;
+                return asset;
+            }
+            if (type.IsClass && type.IsSerializable && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                return Activator.CreateInstance(type);
+            }
+            return null;
+        }
+
+        private static GameObject Child(string name, GameObject owner)
+        {
+            var child = new GameObject(name, owner._isAsset) { _blank = true };
+            child.transform.SetParent(owner.transform, false);
+            return child;
+        }
+
+        /// <summary>Reads a prefab file: a blank prefab with the named script and the given fields.</summary>
+        internal static GameObject Load(string path)
+        {
+            var json = JObject.Parse(File.ReadAllText(path));
+            var root = Create(Path.GetFileNameWithoutExtension(path));
+            Apply(root, json, null, 0);
+            return root;
+        }
+
+        private static Component Apply(GameObject go, JObject json, Type declared, int depth)
+        {
+            var script = json["m_Script"] != null ? FindType((string)json["m_Script"]) : declared;
+            if (script == null || !CanAdd(script)) return null;
+            var component = go.AddComponentUnfilled(script);
+            foreach (var property in json.Properties().Where(p => !p.Name.StartsWith("m_")))
+            {
+                var field = PrefabCopier.SerializedFields(script).FirstOrDefault(f => f.Name == property.Name)
+                    ?? throw new InvalidDataException($"{script.Name} has no serialized field {property.Name}");
+                field.SetValue(component, Value(field.FieldType, property.Name, property.Value, go, depth));
+            }
+            Fill(component, depth);
+            return component;
+        }
+
+        private static object Value(Type type, string name, JToken token, GameObject owner, int depth)
+        {
+            Type element = type.IsArray ? type.GetElementType()
+                : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            if (element != null && token is JArray array && typeof(Object).IsAssignableFrom(element))
+            {
+                var items = array.Select((item, i) => Value(element, $"{name}[{i}]", item, owner, depth)).ToList();
+                if (type.IsArray)
+                {
+                    var result = Array.CreateInstance(element, items.Count);
+                    for (int i = 0; i < items.Count; i++) result.SetValue(items[i], i);
+                    return result;
+                }
+                var list = (IList)Activator.CreateInstance(type);
+                foreach (var item in items) list.Add(item);
+                return list;
+            }
+            if (typeof(Object).IsAssignableFrom(type) && token is JObject json)
+            {
+                var child = Child((string)json["m_Name"] ?? name, owner);
+                var component = Apply(child, json, typeof(Component).IsAssignableFrom(type) ? type : null, depth + 1);
+                return type == typeof(GameObject) ? child : component;
+            }
+            return token.ToObject(type);
+        }
+
+        private static Type FindType(string name)
+        {
+            return AppDomain.CurrentDomain.GetAssemblies()
+                .Select(a => a.GetType(name))
+                .FirstOrDefault(t => t != null)
+                ?? throw new InvalidDataException("No script named " + name);
+        }
+    }
+}

@@ -1,0 +1,82 @@
+// Stand-in for Unity's UnityEngine.Transform and RectTransform: parent, ordered children, local and world
+// position (world = parent's world + local; rotation and scale don't move children), scale and rotation.
+// anchoredPosition shares the local position, as it does for centre anchors.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        private Transform _parent;
+        private readonly List<Transform> _children = new List<Transform>();
+
+        public Vector3 localPosition { get; set; }
+        public Vector3 localScale { get; set; } = Vector3.one;
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+
+        public Transform parent { get => _parent; set => SetParent(value); }
+
+        public int childCount => _children.Count;
+
+        internal IEnumerable<Transform> Children() => _children.ToArray();
+
+        public Transform GetChild(int index) => _children[index];
+
+        public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
+
+        public void SetParent(Transform parent, bool worldPositionStays = true)
+        {
+            if (parent == _parent) return;
+            Vector3 world = position;
+            bool was_active = gameObject.activeInHierarchy;
+            _parent?._children.Remove(this);
+            _parent = parent;
+            _parent?._children.Add(this);
+            if (worldPositionStays) position = world;
+            bool now_active = gameObject.activeInHierarchy;
+            if (!was_active && now_active) EngineLoop.Activated(gameObject);
+            else if (was_active && !now_active) EngineLoop.Deactivated(gameObject);
+        }
+
+        public Vector3 position
+        {
+            get => _parent == null ? localPosition : _parent.position + localPosition;
+            set => localPosition = _parent == null ? value : value - _parent.position;
+        }
+
+        public Quaternion rotation
+        {
+            get => _parent == null ? localRotation : Quaternion.Euler(_parent.rotation.eulerAngles + localRotation.eulerAngles);
+            set => localRotation = _parent == null ? value : Quaternion.Euler(value.eulerAngles - _parent.rotation.eulerAngles);
+        }
+
+        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+
+        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            if (_parent == null) return;
+            _parent._children.Remove(this);
+            _parent._children.Insert(System.Math.Clamp(index, 0, _parent._children.Count), this);
+        }
+
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+    }
+}
