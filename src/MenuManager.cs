@@ -86,9 +86,9 @@ public class MenuManager : SingletonMonobehaviour<MenuManager>
     }
 
     /// <summary>
-    /// Closes the top back_count menus of the stack (all of them when fewer are open). The closes run
-    /// together and end on their own; each menu leaves the stack when its Close ends, and until then
-    /// is_wait_open_or_close is raised.
+    /// Closes the top back_count menus of the stack (all of them when fewer are open) and gives focus
+    /// back to the button menu below them. The closes run together and end on their own; each menu
+    /// leaves the stack when its Close ends, and until then is_wait_open_or_close is raised.
     /// </summary>
     public void BackMenu(int back_count)
     {
@@ -166,10 +166,16 @@ public class MenuManager : SingletonMonobehaviour<MenuManager>
         }
     }
 
-    /// <summary> Runs the closes without the caller waiting (BackMenu returns at once). </summary>
+    /// <summary>
+    /// Runs the closes without the caller waiting (BackMenu returns at once), then hands focus back to
+    /// the button menu now on top, which handed it on when the closed menus opened.
+    /// </summary>
     private async void CloseMenusInBackground(List<MenuBase> closeMenus)
     {
         await CloseMenus(closeMenus);
+
+        MenuBase backMenu = _menuStackList.LastOrDefault(menu => menu is ButtonMenuBase);
+        backMenu?.Valid();
     }
 
     /// <summary> Starts every close at once, then waits for all of them. </summary>

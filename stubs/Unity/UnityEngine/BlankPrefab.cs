@@ -1,8 +1,9 @@
 // Stand-in for the prefabs that Addressables would load: a blank prefab hands out any concrete component a
 // script asks it for, with its serialized fields as an unwired prefab leaves them (lists and arrays empty,
 // references to engine objects filled with blank objects of the declared type). A prefab file under the
-// project (JSON: "m_Script" names the script, other keys set its serialized fields; an object value makes a
-// blank child holding the field's type or its own "m_Script") gives the fields a menu needs beyond that.
+// project (JSON: "m_Script" names the script, "m_Children" lists child objects in the same form, other keys set
+// the script's serialized fields; an object value makes a blank child holding the field's type or its own
+// "m_Script") gives the fields and children a menu needs beyond that.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,7 +33,14 @@ namespace UnityEngine
         {
             foreach (var field in PrefabCopier.SerializedFields(component.GetType()))
             {
-                if (field.GetValue(component) != null) continue;
+                object value = field.GetValue(component);
+                if (value is IList list && typeof(Object).IsAssignableFrom(list.GetType().IsArray ? list.GetType().GetElementType() : list.GetType().GetGenericArguments()[0]))
+                {
+                    // A script that sizes its own array of references gets a blank in each empty slot.
+                    var element = list.GetType().IsArray ? list.GetType().GetElementType() : list.GetType().GetGenericArguments()[0];
+                    for (int i = 0; i < list.Count; i++) list[i] ??= MakeBlank(element, $"{field.Name}[{i}]", component.gameObject, depth);
+                }
+                if (value != null) continue;
                 object blank = MakeBlank(field.FieldType, field.Name, component.gameObject, depth);
                 if (blank != null) field.SetValue(component, blank);
             }
@@ -60,7 +68,7 @@ namespace UnityEngine
                 asset.name = name;
                 return asset;
             }
-            if (type.IsClass && type.IsSerializable && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null)
+            if (type.IsClass && type.Attributes.HasFlag(TypeAttributes.Serializable) && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null)
             {
                 return Activator.CreateInstance(type);
             }
@@ -85,6 +93,10 @@ namespace UnityEngine
 
         private static Component Apply(GameObject go, JObject json, Type declared, int depth)
         {
+            foreach (var child in json["m_Children"] ?? new JArray())
+            {
+                Apply(Child((string)child["m_Name"] ?? "Child", go), (JObject)child, null, depth + 1);
+            }
             var script = json["m_Script"] != null ? FindType((string)json["m_Script"]) : declared;
             if (script == null || !CanAdd(script)) return null;
             var component = go.AddComponentUnfilled(script);

@@ -20,6 +20,15 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts and unobserved tasks, also written to standard error.</summary>
         public static readonly List<Exception> exceptions = new List<Exception>();
 
+        /// <summary>Set by Application.Quit: the run is over.</summary>
+        public static bool quitRequested => Application._quit;
+
+        /// <summary>
+        /// A scene object whose scripts come with their serialized references filled with blank objects of the
+        /// declared types, since the scene's own wiring isn't in the repository (see BlankPrefab).
+        /// </summary>
+        public static GameObject CreateSceneObject(string name) => new GameObject(name) { _blank = true };
+
         /// <summary>Runs one frame.</summary>
         public static void Step()
         {

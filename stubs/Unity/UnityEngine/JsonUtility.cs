@@ -31,6 +31,19 @@ namespace UnityEngine
                 return PrefabCopier.SerializedFields(objectType).Cast<MemberInfo>().ToList();
             }
 
+            /// <summary>A class with no parameterless constructor is made without one, as Unity's serializer does.</summary>
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                var contract = base.CreateObjectContract(objectType);
+                if (!objectType.IsValueType && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                {
+                    contract.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                    contract.OverrideCreator = null;
+                    contract.CreatorParameters.Clear();
+                }
+                return contract;
+            }
+
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 var property = base.CreateProperty(member, memberSerialization);

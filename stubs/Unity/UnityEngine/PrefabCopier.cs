@@ -21,7 +21,7 @@ namespace UnityEngine
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.Attributes.HasFlag(FieldAttributes.NotSerialized) || f.IsInitOnly) continue;
                     if (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) list.Add(f);
                 }
             }
@@ -117,7 +117,7 @@ namespace UnityEngine
                     return new_list;
             }
             var type = value.GetType();
-            if (type.IsClass && type.IsSerializable && depth < 8 && type.GetConstructor(Type.EmptyTypes) != null)
+            if (type.IsClass && type.Attributes.HasFlag(TypeAttributes.Serializable) && depth < 8 && type.GetConstructor(Type.EmptyTypes) != null)
             {
                 var copy = Activator.CreateInstance(type);
                 foreach (var f in SerializedFields(type)) f.SetValue(copy, Remap(f.GetValue(value), map, depth + 1));

@@ -21,7 +21,16 @@ namespace UnityEngine
 
         internal IEnumerable<Transform> Children() => _children.ToArray();
 
-        public Transform GetChild(int index) => _children[index];
+        /// <summary>A blank object (see BlankPrefab) has as many blank children as its scripts ask for.</summary>
+        public Transform GetChild(int index)
+        {
+            while (gameObject._blank && index >= _children.Count)
+            {
+                var child = new GameObject("Child" + _children.Count, gameObject._isAsset) { _blank = true };
+                child.transform.SetParent(this, false);
+            }
+            return _children[index];
+        }
 
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
