@@ -50,7 +50,8 @@ namespace UnityEngine
         {
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (type == typeof(GameObject)) return Child(name, owner);
+            // A GameObject field most often holds a prefab to instantiate: a blank asset outside the hierarchy.
+            if (type == typeof(GameObject)) return Create(name);
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (!CanAdd(type) && type != typeof(RectTransform) && type != typeof(Transform)) return null;
