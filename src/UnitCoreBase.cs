@@ -13,8 +13,7 @@ public abstract class UnitCoreBase
     public GrantBuff _grantBuff { get; protected set; }
 
     /// <summary>
-    /// An empty set of buff slots: 16 zero values and zero turns, which GrantBuff needs one each
-    /// of.
+    /// An empty set of buff slots: a zero value and zero turns for each GrantBuff.eBuffType.
     /// </summary>
     protected static GrantBuff CreateEmptyGrantBuff()
     {
