@@ -168,13 +168,17 @@ public class MenuManager : SingletonMonobehaviour<MenuManager>
 
     /// <summary>
     /// Runs the closes without the caller waiting (BackMenu returns at once), then hands focus back to
-    /// the button menu now on top, which handed it on when the closed menus opened.
+    /// the button menu now on top, which handed it on when the closed menus opened. A window that
+    /// opened over a menu without taking its focus away (is_only_active, as the save slots over the
+    /// sneaking actions) left that menu active, and it is the one that gets focus back, even when
+    /// button menus that have no focus (opened, then made invalid) lie above it.
     /// </summary>
     private async void CloseMenusInBackground(List<MenuBase> closeMenus)
     {
         await CloseMenus(closeMenus);
 
-        MenuBase backMenu = _menuStackList.LastOrDefault(menu => menu is ButtonMenuBase);
+        MenuBase backMenu = _menuStackList.LastOrDefault(menu => menu is ButtonMenuBase && menu.is_active)
+            ?? _menuStackList.LastOrDefault(menu => menu is ButtonMenuBase);
         backMenu?.Valid();
     }
 

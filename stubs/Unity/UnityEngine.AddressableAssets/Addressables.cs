@@ -1,7 +1,8 @@
 // Stand-in for Unity's Addressables: a key is a path under the project root (the folder above
 // Application.dataPath). TextAsset keys read the file; GameObject keys read a prefab file where there is
-// one and give a blank prefab otherwise; Sprite, AudioClip, SpriteAtlas and other asset keys give blank
-// placeholders, since the game's art and sound are not in the repository.
+// one (at the key, or the key plus ".prefab") and give a blank prefab otherwise; Sprite, AudioClip,
+// SpriteAtlas and other asset keys give blank placeholders, since the game's art and sound are not in the
+// repository.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +28,8 @@ namespace UnityEngine.AddressableAssets
             }
             if (typeof(T) == typeof(GameObject))
             {
+                // An address may leave out the file's extension.
+                if (!File.Exists(path) && File.Exists(path + ".prefab")) path += ".prefab";
                 object prefab = File.Exists(path) ? BlankPrefab.Load(path) : BlankPrefab.Create(name);
                 return new AsyncOperationHandle<T>((T)prefab, true);
             }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's asset and component types that hold state and draw or play nothing: Sprite,
-// Texture, Texture2D, Material, TextAsset, AudioClip, CanvasGroup, AudioSource and ParticleSystem.
+// Texture, Texture2D, Material, TextAsset, AudioClip, CanvasGroup, AudioSource and ParticleSystem (which keeps
+// its play time and does its stop action).
 namespace UnityEngine
 {
     public class Texture : Object
@@ -52,9 +53,21 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
     }
 
+    public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
+
+    /// <summary>
+    /// Plays on awake as the engine's does: its time runs at the simulation speed each frame while its object is
+    /// active in the scene, and a system that doesn't loop stops after its duration and then does its stop action
+    /// (Destroy removes its GameObject, as effect prefabs end themselves). Nothing is drawn.
+    /// </summary>
     public class ParticleSystem : Component
     {
         private float _simulation_speed = 1f;
+        private float _duration = 5f;
+        private bool _looping = true;
+        private ParticleSystemStopAction _stop_action = ParticleSystemStopAction.None;
+        private float _time;
+        private bool _stopped;
 
         public MainModule main => new MainModule(this);
 
@@ -63,6 +76,20 @@ namespace UnityEngine
             private readonly ParticleSystem _owner;
             internal MainModule(ParticleSystem owner) { _owner = owner; }
             public float simulationSpeed { get => _owner._simulation_speed; set => _owner._simulation_speed = value; }
+            public float duration { get => _owner._duration; set => _owner._duration = value; }
+            public bool loop { get => _owner._looping; set => _owner._looping = value; }
+            public ParticleSystemStopAction stopAction { get => _owner._stop_action; set => _owner._stop_action = value; }
+        }
+
+        /// <summary>One frame of the engine's particle update (EngineLoop).</summary>
+        internal void Advance(float delta_time)
+        {
+            if (_stopped) return;
+            _time += delta_time * _simulation_speed;
+            if (_looping || _time < _duration) return;
+            _stopped = true;
+            if (_stop_action == ParticleSystemStopAction.Destroy) Object.Destroy(gameObject);
+            else if (_stop_action == ParticleSystemStopAction.Disable) gameObject.SetActive(false);
         }
     }
 }

@@ -3,7 +3,10 @@
 // references to engine objects filled with blank objects of the declared type). A prefab file under the
 // project (JSON: "m_Script" names the script, "m_Children" lists child objects in the same form, other keys set
 // the script's serialized fields; an object value makes a blank child holding the field's type or its own
-// "m_Script") gives the fields and children a menu needs beyond that.
+// "m_Script"; "m_AnchoredPosition" places an object, as buttons that menus navigate by position need; an engine
+// component's own state is set by its property name, e.g. a CanvasGroup's "alpha" or a ParticleSystem's
+// "main": { "loop": false }) gives the fields and children
+// a menu needs beyond that.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -98,13 +101,32 @@ namespace UnityEngine
             {
                 Apply(Child((string)child["m_Name"] ?? "Child", go), (JObject)child, null, depth + 1);
             }
+            if (json["m_AnchoredPosition"] is JObject position) ((RectTransform)go.transform).anchoredPosition = position.ToObject<Vector2>();
             var script = json["m_Script"] != null ? FindType((string)json["m_Script"]) : declared;
             if (script == null || !CanAdd(script)) return null;
             var component = go.AddComponentUnfilled(script);
             foreach (var property in json.Properties().Where(p => !p.Name.StartsWith("m_")))
             {
-                var field = PrefabCopier.SerializedFields(script).FirstOrDefault(f => f.Name == property.Name)
-                    ?? throw new InvalidDataException($"{script.Name} has no serialized field {property.Name}");
+                var field = PrefabCopier.SerializedFields(script).FirstOrDefault(f => f.Name == property.Name);
+                // An engine component's own serialized state (a CanvasGroup's alpha, ...) is set by its property name.
+                var engineProperty = field == null && script.Assembly == typeof(Object).Assembly ? script.GetProperty(property.Name) : null;
+                if (engineProperty != null && engineProperty.CanWrite)
+                {
+                    engineProperty.SetValue(component, property.Value.ToObject(engineProperty.PropertyType));
+                    continue;
+                }
+                if (engineProperty != null && property.Value is JObject module)
+                {
+                    // A module (a ParticleSystem's "main") writes through to its component.
+                    object value = engineProperty.GetValue(component);
+                    foreach (var item in module.Properties())
+                    {
+                        var moduleProperty = value.GetType().GetProperty(item.Name) ?? throw new InvalidDataException($"{script.Name}.{property.Name} has no {item.Name}");
+                        moduleProperty.SetValue(value, item.Value.ToObject(moduleProperty.PropertyType));
+                    }
+                    continue;
+                }
+                if (field == null) throw new InvalidDataException($"{script.Name} has no serialized field {property.Name}");
                 field.SetValue(component, Value(field.FieldType, property.Name, property.Value, go, depth));
             }
             Fill(component, depth);

@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop: the start program and the tests drive it. Each Step is one frame:
 // input, Start (before a behaviour's first Update), Update, LateUpdate, FixedUpdate and OnGUI on active
-// objects, then UniTask continuations and DOTween tweens, then the destroys of the frame.
+// objects, the particle systems' time, then UniTask continuations and DOTween tweens, then the destroys of the frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,6 +51,7 @@ namespace UnityEngine
                     if (b._started && b.isActiveAndEnabled) Send(b, message);
                 }
             }
+            foreach (var particle in ActiveParticleSystems()) particle.Advance(Time.deltaTime);
             Cysharp.Threading.Tasks.PlayerLoopRunner.RunFrame();
             DG.Tweening.TweenManager.Update(Time.deltaTime);
             FlushDestroys();
@@ -117,6 +118,14 @@ namespace UnityEngine
             return _scene.Where(g => !g._destroyed && g.activeInHierarchy)
                 .SelectMany(g => g._components.OfType<MonoBehaviour>())
                 .Where(b => !b._destroyed)
+                .ToList();
+        }
+
+        private static List<ParticleSystem> ActiveParticleSystems()
+        {
+            return _scene.Where(g => !g._destroyed && g.activeInHierarchy)
+                .SelectMany(g => g._components.OfType<ParticleSystem>())
+                .Where(p => !p._destroyed)
                 .ToList();
         }
 
