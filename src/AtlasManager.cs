@@ -26,10 +26,10 @@ public class AtlasManager : SingletonMonobehaviour<AtlasManager>
     }
 
     /// <summary> Stages with character atlases (0..6). </summary>
-    public const int CHAR_ATLAS_STAGE_COUNT = 7;
+    private const int CHAR_ATLAS_STAGE_COUNT = 7;
 
     /// <summary> Character atlases per stage. </summary>
-    public const int CHAR_ATLAS_PER_STAGE = 12;
+    private const int CHAR_ATLAS_PER_STAGE = 12;
 
     private const string ATLAS_PATH = "Assets/DL/SpriteAtlas/";
 

@@ -136,14 +136,14 @@ public class GrantBadStatus
         return badState._max_level > 0 && !badState.is_level_max;
     }
 
-    public bool IsRestrained()
+    private bool IsRestrained()
     {
         return _badStates[(int)eBadStateType.RESTRAINT_UPPER_BODY]._level > 0
             || _badStates[(int)eBadStateType.RESTRAINT_LOWER_BODY]._level > 0
             || _badStates[(int)eBadStateType.RESTRAINT_FULL_BODY]._level > 0;
     }
 
-    public static bool IsRestraintBadState(eBadStateType badStateType)
+    private static bool IsRestraintBadState(eBadStateType badStateType)
     {
         return badStateType == eBadStateType.RESTRAINT_UPPER_BODY
             || badStateType == eBadStateType.RESTRAINT_LOWER_BODY

@@ -8,11 +8,11 @@ using UniRx;
 /// </summary>
 public class HideParam
 {
-    public const int MIN_HIDE_PARAM = 0;
-    public const int MAX_HIDE_PARAM = 100;
+    private const int MIN_HIDE_PARAM = 0;
+    private const int MAX_HIDE_PARAM = 100;
 
     /// <summary>The value each turn's drift pulls the gauge toward (also the start value of a run).</summary>
-    public const int STANDARD_HIDE_PARAM = 50;
+    private const int STANDARD_HIDE_PARAM = 50;
 
     /// <summary>One tenth of the distance to the standard value is recovered or lost each turn.</summary>
     private const int DRIFT_DIVISOR = 10;
@@ -24,12 +24,6 @@ public class HideParam
 
     /// <summary>The previewed change of the gauge (negative for a cost)</summary>
     public ReactiveProperty<int> _reactiveEstimateHideParam { get; private set; }
-
-    /// <summary>
-    /// True when the preview was set from the action menu or a move (the escape cost), false when
-    /// set from a card preview or a gauge update.
-    /// </summary>
-    public bool is_move_estimate { get; private set; }
 
     public HideParam(int hide_param = 0)
     {
@@ -53,7 +47,6 @@ public class HideParam
     /// <summary>Sets the previewed change; 0 clears the preview.</summary>
     public void SetReactiveEstimateHideParam(int estimate_hide_param, bool is_move_estimate)
     {
-        this.is_move_estimate = is_move_estimate;
         _reactiveEstimateHideParam.Value = estimate_hide_param;
     }
 

@@ -53,29 +53,29 @@ public class PlayerStateData
 
     /// <summary> Damage id: a Z skill id, a bad-state skill or state, or -1 for none. </summary>
     public int _z_skill_id { get; private set; } = -1;
-    public bool _is_peek { get; private set; }
-    public bool _is_death { get; private set; }
-    public bool _is_style_change { get; private set; }
-    public int _zp { get; private set; }
+    private bool _is_peek;
+    private bool _is_death;
+    private bool _is_style_change;
+    private int _zp;
 
     public GrantBadStatus.eRestraintType _restraintType { get; private set; } = GrantBadStatus.eRestraintType.NONE;
     /// <summary> The higher of the upper and lower restraint levels (0 = free); 3 with the full-body restraint. </summary>
-    public int _restraint_level { get; private set; }
-    public int _restraint_upper_level { get; private set; }
-    public int _restraint_lower_level { get; private set; }
-    public int _restraint_full_level { get; private set; }
+    private int _restraint_level;
+    private int _restraint_upper_level;
+    private int _restraint_lower_level;
+    private int _restraint_full_level;
 
-    public int _face_id { get; private set; }
-    public int _cheek_id { get; private set; }
-    public int _undressing_level { get; private set; }
-    public int _light_clothes_level { get; private set; }
-    public int _n_damage_level { get; private set; }
-    public int _c_damage_level { get; private set; }
-    public int _v_damage_level { get; private set; }
-    public int _a_damage_level { get; private set; }
-    public int _n_swell_level { get; private set; }
-    public int _c_swell_level { get; private set; }
-    public int _tatto_level { get; private set; }
+    private int _face_id;
+    private int _cheek_id;
+    private int _undressing_level;
+    private int _light_clothes_level;
+    private int _n_damage_level;
+    private int _c_damage_level;
+    private int _v_damage_level;
+    private int _a_damage_level;
+    private int _n_swell_level;
+    private int _c_swell_level;
+    private int _tatto_level;
     /// <summary> Gag level: 1 mutes the onomatopoeia. </summary>
     public int _silent_value { get; private set; }
     /// <summary> ESTRUS level; the onomatopoeia and the face grow with it. </summary>
@@ -85,7 +85,7 @@ public class PlayerStateData
     private bool _is_from_player_core;
 
     /// <summary> Every bad-state level, indexed by GrantBadStatus.eBadStateType. </summary>
-    public int[] _bad_state_levels { get; private set; } = new int[(int)GrantBadStatus.eBadStateType.MAX];
+    private int[] _bad_state_levels = new int[(int)GrantBadStatus.eBadStateType.MAX];
 
     public PlayerStateData(PlayerCore playerCore) : this(playerCore, -1, false)
     {

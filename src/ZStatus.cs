@@ -79,7 +79,7 @@ public class ZStatus
         return zp;
     }
 
-    public static int GetMaxZP()
+    private static int GetMaxZP()
     {
         return SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._progressData._difficultyData._max_zp_gauge;
     }

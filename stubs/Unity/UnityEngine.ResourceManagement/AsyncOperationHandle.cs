@@ -24,7 +24,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public T Result { get; }
         public AsyncOperationStatus Status { get; }
-        public bool IsDone => true;
         public Task<T> Task => System.Threading.Tasks.Task.FromResult(Result);
 
         public T WaitForCompletion() => Result;

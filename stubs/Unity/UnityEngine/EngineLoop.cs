@@ -57,18 +57,6 @@ namespace UnityEngine
             FlushDestroys();
         }
 
-        /// <summary>Steps frames until the condition holds or the application quits; false if max_frames passed first.</summary>
-        public static bool RunUntil(Func<bool> condition, int max_frames = 36000)
-        {
-            for (int i = 0; i < max_frames; i++)
-            {
-                if (condition()) return true;
-                if (Application._quit) return false;
-                Step();
-            }
-            return condition();
-        }
-
         /// <summary>Empties the scene and the loop's queues for a new run.</summary>
         public static void Reset()
         {

@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public Transform parent { get => _parent; set => SetParent(value); }
 
-        public int childCount => _children.Count;
-
         internal IEnumerable<Transform> Children() => _children.ToArray();
 
         /// <summary>A blank object (see BlankPrefab) has as many blank children as its scripts ask for.</summary>
@@ -60,10 +58,6 @@ namespace UnityEngine
             set => localRotation = _parent == null ? value : Quaternion.Euler(value.eulerAngles - _parent.rotation.eulerAngles);
         }
 
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-
         public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
@@ -75,7 +69,6 @@ namespace UnityEngine
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
     }
 
     public class RectTransform : Transform
