@@ -5,8 +5,7 @@
 // the script's serialized fields; an object value makes a blank child holding the field's type or its own
 // "m_Script"; "m_AnchoredPosition" places an object, as buttons that menus navigate by position need; an engine
 // component's own state is set by its property name, e.g. a CanvasGroup's "alpha" or a ParticleSystem's
-// "main": { "loop": false }) gives the fields and children
-// a menu needs beyond that.
+// "main": { "loop": false }) gives the fields and children a menu needs beyond that.
 using System;
 using System.Collections;
 using System.Collections.Generic;
