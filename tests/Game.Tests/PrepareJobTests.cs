@@ -129,7 +129,11 @@ public class PrepareJobTests
 
         Hub.Choose(scene, B.HOME);
         Assert.Equal(Part.TALK, scene.Part);
-        Hub.PressUntil(scene, "Decision", () => scene.Part == Part.PREPARE);
+        // J31: with auto-advance on, the talk goes through its lines and ends by itself.
+        scene.Press("TabChange");
+        for (int frame = 0; frame < 3600 && scene.Part == Part.TALK; frame++) EngineLoop.Step();
+        scene.Settle();
+        Assert.Equal(Part.PREPARE, scene.Part);
 
         // The home talk of chapter 1, event 1 ends by moving the event progress to 2.
         Assert.Equal(2, scene.Player._progressData._event_progress);

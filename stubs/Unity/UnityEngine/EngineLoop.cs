@@ -1,6 +1,7 @@
 // Stand-in for the Unity player loop: the start program and the tests drive it. Each Step is one frame:
-// input, Start (before a behaviour's first Update), Update, LateUpdate, FixedUpdate and OnGUI on active
-// objects, the particle systems' time, then UniTask continuations and DOTween tweens, then the destroys of the frame.
+// input, UniTask continuations (at the start of the Update phase, as UniTask's default timing resumes them),
+// Start (before a behaviour's first Update), Update, LateUpdate, FixedUpdate and OnGUI on active objects,
+// the particle systems' time, then DOTween tweens, then the destroys of the frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +36,7 @@ namespace UnityEngine
             Cysharp.Threading.Tasks.PlayerLoopRunner.Install();
             Time.Advance();
             UnityEngine.InputSystem.InputState.BeginFrame();
+            Cysharp.Threading.Tasks.PlayerLoopRunner.RunFrame();
             var behaviours = ActiveBehaviours();
             foreach (var b in behaviours)
             {
@@ -52,7 +54,6 @@ namespace UnityEngine
                 }
             }
             foreach (var particle in ActiveParticleSystems()) particle.Advance(Time.deltaTime);
-            Cysharp.Threading.Tasks.PlayerLoopRunner.RunFrame();
             DG.Tweening.TweenManager.Update(Time.deltaTime);
             FlushDestroys();
         }
