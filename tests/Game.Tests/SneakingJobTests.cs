@@ -296,6 +296,33 @@ public class SneakingJobTests
         Assert.Empty(scene.Errors);
     }
 
+    /// <summary>The text of the focused action or card reaches the card info box, which empties when the stage closes.</summary>
+    [Fact]
+    public void The_focused_action_or_cards_text_shows_in_the_card_info_box()
+    {
+        using var scene = Stage.Start();
+        var view = scene.Menu<Sneaking_Menu>().GetComponentInChildren<CardInfoView>();
+        string Text() => Stage.Field<TMPro.TextMeshProUGUI>(view, "_cardInfoText").text;
+        Stage.PlaceEnemy(1);
+        Stage.Draw(scene);
+        Stage.GiveCard(3);
+        Stage.GiveCard(0);
+
+        scene.Press("RightMove");
+        Assert.Equal("Escape chance: 70%  Hide cost: 3", Text()); // one strong goblin, hide gauge 50
+        scene.Press("LeftMove");
+        Assert.Equal("Draw 3 cards and end your action.", Text());
+        scene.Press("LeftMove", "LeftMove"); // from DRAW to the last card, then the one before it
+        Assert.Equal("Deal 4 damage to one enemy.\nFighter: Attack +1", Text());
+        scene.Press("RightMove");
+        Assert.Equal("Heal 8 HP.\nThief: hide +8", Text());
+
+        PartController.instance.ChangePart(Part.PREPARE);
+        scene.Settle();
+        Assert.Equal("", Text());
+        Assert.Empty(scene.Errors);
+    }
+
     [Fact]
     public void A_card_costing_more_than_the_cost_left_is_refused()
     {

@@ -3,7 +3,8 @@
 // references to engine objects filled with blank objects of the declared type). A prefab file under the
 // project (JSON: "m_Script" names the script, "m_Children" lists child objects in the same form, other keys set
 // the script's serialized fields; an object value makes a blank child holding the field's type or its own
-// "m_Script"; "m_AnchoredPosition" places an object, as buttons that menus navigate by position need; an engine
+// "m_Script", or with "m_Ref" (a path of child names from the field's owner) refers to an object made before
+// it; "m_AnchoredPosition" places an object, as buttons that menus navigate by position need; an engine
 // component's own state is set by its property name, e.g. a CanvasGroup's "alpha" or a ParticleSystem's
 // "main": { "loop": false }) gives the fields and children a menu needs beyond that.
 using System;
@@ -151,9 +152,14 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(type) && token is JObject json)
             {
+                if (json["m_Ref"] != null)
+                {
+                    var target = ((string)json["m_Ref"]).Split('/').Aggregate(owner.transform, (parent, child_name) => parent.Children().First(c => c.gameObject.name == child_name));
+                    return type == typeof(GameObject) ? target.gameObject : target.gameObject._components.FirstOrDefault(type.IsInstanceOfType);
+                }
                 var child = Child((string)json["m_Name"] ?? name, owner);
                 var component = Apply(child, json, typeof(Component).IsAssignableFrom(type) ? type : null, depth + 1);
-                return type == typeof(GameObject) ? child : component;
+                return type == typeof(GameObject) ? child : typeof(Transform).IsAssignableFrom(type) ? child.transform : component;
             }
             return token.ToObject(type);
         }
