@@ -44,9 +44,9 @@ public class DeckEditTests
         scene.Press("Decision");
         Assert.IsType<DeckEdit_ButtonMenu>(scene.Focus);
 
-        // Owned list, in cost order: card 10 is the 7th (cost 1 cards 0, 2, 4, 5, 6, 7, 10).
-        scene.Press("DownMove", "LeftMove", "Decision", "DownMove", "RightMove");
-        Assert.Equal(10, Listed(scene)[6]);
+        // Owned list, in cost order: card 10 is the 8th (cost 0 card 11, then cost 1 cards 0, 2, 4, 5, 6, 7, 10).
+        scene.Press("DownMove", "LeftMove", "Decision", "DownMove", "RightMove", "RightMove");
+        Assert.Equal(10, Listed(scene)[7]);
         scene.Press("Decision", "Cancel");
 
         scene.Press("Cancel", "Cancel");
@@ -69,12 +69,13 @@ public class DeckEditTests
         var owned = scene.Menu<PossessionCard_ButtonMenu>();
         Assert.Same(owned, scene.Focus);
 
-        // Card 0: six copies go in, the seventh press is refused.
+        // Card 0 (after card 11, owned by none): six copies go in, the seventh press is refused.
+        owned.ChangeFocusButtons(1);
         for (int i = 0; i < 7; i++) scene.Press("Decision");
         Assert.Equal(36, WorkingDeck(scene).Length);
         Assert.Equal(9, WorkingDeck(scene).Count(id => id == 0));
 
-        for (int index = 1; WorkingDeck(scene).Length < 60; index++)
+        for (int index = 2; WorkingDeck(scene).Length < 60; index++)
         {
             owned.ChangeFocusButtons(index);
             for (int i = 0; i < 6 && WorkingDeck(scene).Length < 60; i++) scene.Press("Decision");
@@ -125,7 +126,7 @@ public class DeckEditTests
     public void Sort_and_filter_narrow_and_order_the_owned_cards()
     {
         using var scene = OpenDeckEdit();
-        Assert.Equal(new[] { 0, 2, 4, 5, 6, 7, 10, 1, 3, 8, 9 }, Listed(scene));
+        Assert.Equal(new[] { 11, 0, 2, 4, 5, 6, 7, 10, 1, 3, 8, 9 }, Listed(scene));
 
         // SORT_MENU: cost 2 on, APPLY (straight down from it).
         scene.Press("UpMove", "Decision");
@@ -136,7 +137,7 @@ public class DeckEditTests
 
         // Cost 2 off again and sorted by colour (job type), ids rising within each.
         scene.Press("Decision", "RightMove", "RightMove", "Decision", "DownMove", "DownMove", "DownMove", "LeftMove", "Decision", "DownMove", "Decision");
-        Assert.Equal(new[] { 1, 3, 4, 5, 8, 7, 9, 10, 0, 2, 6 }, Listed(scene));
+        Assert.Equal(new[] { 1, 3, 4, 5, 8, 7, 9, 10, 11, 0, 2, 6 }, Listed(scene));
         Assert.Empty(scene.Errors);
     }
 }

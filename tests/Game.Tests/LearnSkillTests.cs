@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 using B = Prepare_ButtonMenu.ePrepareButtonType;
 
@@ -34,17 +35,26 @@ public class LearnSkillTests
         Assert.Equal(1, Cards(scene)._possession_cards[10]);
         Assert.Equal(50, Cards(scene)._experience);
 
-        // Node 11 now asks; declining changes nothing.
+        // Node 11 now asks; declining changes nothing, accepting spends the 50 left.
         scene.Press("DownMove", "Decision");
         Assert.IsType<CheckWindow_Menu>(scene.Focus);
         scene.Press("Cancel", "Cancel");
         Assert.Equal(0, Cards(scene)._possession_cards[11]);
         Assert.Equal(50, Cards(scene)._experience);
+        scene.Press("Decision", "Decision");
+        Assert.Equal(1, Cards(scene)._possession_cards[11]);
+        Assert.Equal(0, Cards(scene)._experience);
 
-        // Back in deck edit, the owned list counts the new copy (card 10 is 7th in cost order).
+        // Back in deck edit, the owned list counts both new cards, in cost order: card 11 (cost 0) first,
+        // card 10 the 8th; and the learned card goes into the deck.
         scene.Press("Cancel", "Decision");
         Assert.IsType<DeckEdit_ButtonMenu>(scene.Focus);
-        Assert.Equal("1/1", scene.Menu<PossessionCard_ButtonMenu>()._cardAmountDatas[6]._cardAmountText.text);
+        var owned = scene.Menu<PossessionCard_ButtonMenu>();
+        Assert.Equal(new[] { 11, 0, 2, 4, 5, 6, 7, 10 }, Hub.Field<int[]>(owned, "_card_ids").Take(8));
+        Assert.Equal("1/1", owned._cardAmountDatas[7]._cardAmountText.text);
+        scene.Menu<DeckEdit_ButtonMenu>().ChangeFocusButtons((int)DeckEdit_ButtonMenu.eDeckEditButtonType.POSSESSION_CARD);
+        scene.Press("Decision", "Decision");
+        Assert.Equal(11, scene.Menu<DecreaseDeck_ButtonMenu>().card_ids[0]);
         Assert.Empty(scene.Errors);
     }
 

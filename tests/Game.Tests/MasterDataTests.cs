@@ -36,7 +36,7 @@ public class MasterDataTests
 
         Assert.Contains(36, FileIds<Card_MasterData>("CardData/CardData.json", m => m.datas.Select(d => d._id).ToArray()));
         Assert.Contains(36, FileIds<SkillTree_MasterData>("SkillTreeData/SkillTreeData.json", m => m.datas.Select(d => d._id).ToArray()));
-        Assert.Equal(Enumerable.Range(0, 12), Master<Card_MasterData>().GetDatas().Select(d => d._id));
+        Assert.Equal(Enumerable.Range(0, 13), Master<Card_MasterData>().GetDatas().Select(d => d._id));
         Assert.Equal(Enumerable.Range(0, 12), Master<SkillTree_MasterData>().GetAllDatas().Select(d => d._id));
         Assert.All(Master<Skill_MasterData>().GetDatas(), d => Assert.InRange(d._id, 0, 35));
         Assert.Empty(scene.Errors);
