@@ -414,24 +414,12 @@ public class GrantBadStatus
     {
         if (badStateType == eBadStateType.NONE || badStateType >= eBadStateType.MAX) return 0;
 
-        MasterDataManager masterDataManager = SingletonMonobehaviour<MasterDataManager>.instance;
-        if (masterDataManager == null) return 0;
-        BadStatus_MasterData badStatusMaster;
-        try
-        {
-            badStatusMaster = masterDataManager.GetMasterData<BadStatus_MasterData>();
-        }
-        catch (KeyNotFoundException)
-        {
-            // Outside a stage the table is not loaded, and no bad state can be granted.
-            return 0;
-        }
-        BadStatus_MasterData.BadStatusData data = badStatusMaster?.GetData(badStateType);
+        BadStatus_MasterData.BadStatusData data = SingletonMonobehaviour<MasterDataManager>.instance.GetMasterData<BadStatus_MasterData>().GetData(badStateType);
         if (data == null) return 0;
         int max_level = data._badstatus_max_level;
 
         int limit_index = GetLimitIndex(badStateType);
-        int[] limits = SingletonMonobehaviour<GameDataManager>.instance?._userData?._limit_bad_state_level;
+        int[] limits = SingletonMonobehaviour<GameDataManager>.instance._userData._limit_bad_state_level;
         if (limit_index >= 0 && limits != null && limit_index < limits.Length)
         {
             max_level = Math.Min(max_level, limits[limit_index]);
@@ -461,7 +449,7 @@ public class GrantBadStatus
 
     private static PlayerCore GetPlayerCore()
     {
-        return SingletonMonobehaviour<StageManager>.instance?._ariaNodeManager?._playerCore;
+        return SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore;
     }
 
     /// <summary>
@@ -519,11 +507,11 @@ public class GrantBadStatus
 
     private static void AddDirectionPlayData(DirectionPlayDataBase directionPlayData)
     {
-        SingletonMonobehaviour<SneakingDirectionPlayController>.instance?.AddDirectionPlayData(directionPlayData);
+        SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionPlayData);
     }
 
     private static void AddDirectionPlayData(List<DirectionPlayDataBase> directionPlayDatas)
     {
-        SingletonMonobehaviour<SneakingDirectionPlayController>.instance?.AddDirectionPlayData(directionPlayDatas);
+        SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(directionPlayDatas);
     }
 }

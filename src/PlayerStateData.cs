@@ -293,7 +293,7 @@ public class PlayerStateData
     private static int CalculateCheek(int zp)
     {
         int max_zp = 100;
-        var difficultyData = SingletonMonobehaviour<GameDataManager>.instance?._currentPlayerData?._progressData?._difficultyData;
+        var difficultyData = SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._progressData._difficultyData;
         if (difficultyData != null && difficultyData._max_zp_gauge > 0)
         {
             max_zp = difficultyData._max_zp_gauge;

@@ -174,13 +174,15 @@ public class PrepareJobTests
         Assert.Equal(0, SingletonMonobehaviour<StageManager>.instance.stage_id);
         Assert.False(Sneaking_Part._is_memory);
 
-        // Leaving a stage comes back through ChangePart(PREPARE), which autosaves first.
-        string autosave = Path.Combine(scene.dataPath, "Save/AutoSaveData/SlotSaveData.json");
-        Assert.False(File.Exists(autosave));
+        // Leaving a stage comes back through ChangePart(PREPARE), which autosaves first (J29), without the stage.
+        Assert.False(File.Exists(Path.Combine(scene.dataPath, "Save/AutoSaveData/SlotSaveData.json")));
+        scene.Player._progressData.SetEventProgress(5);
         SingletonMonobehaviour<PartController>.instance.ChangePart(Part.PREPARE);
         scene.Settle();
         Assert.Equal(Part.PREPARE, scene.Part);
-        Assert.True(File.Exists(autosave));
+        var autosave = SaveLoadTests.ReadSlot(scene, 0);
+        Assert.Equal(5, autosave._progressSaveData._event_progress);
+        Assert.Equal(-1, autosave._sneakingSaveData._current_stage_id);
         Assert.Empty(scene.Errors);
     }
 

@@ -6,8 +6,8 @@ using B = Prepare_ButtonMenu.ePrepareButtonType;
 using Part = PartController.ePartType;
 
 /// <summary>
-/// Save slots: J15's save branch (prepare system menu), J2 (load from the title), J29 (checkpoint and
-/// autosave), and the round trip of PlayerSaveData that they rest on.
+/// Save slots: J15's save branch (prepare system menu), J2 (load from the title), and the round trip of
+/// PlayerSaveData that they rest on.
 /// </summary>
 public class SaveLoadTests
 {
@@ -85,56 +85,6 @@ public class SaveLoadTests
         Assert.Equal(2, scene.Player._progressData._chapter);
         Assert.Equal(3, scene.Player._progressData._event_progress);
         Assert.Equal(3, ReadUserFile(scene)._save_slot_cash);
-        Assert.Empty(scene.Errors);
-    }
-
-    /// <summary>J29 checkpoint, then J2's restore path: loading the autosave slot resumes the stage as it was.</summary>
-    [Fact]
-    public void A_checkpoint_in_a_stage_loads_back_into_that_stage()
-    {
-        using var scene = Stage.Start();
-        var core = Stage.Player;
-        core.ChangeCost(3);
-        core._damage.ApplyDamage(5);
-        core._hideParam.SetHideParam(37);
-        int[] hand = core._handCard.cards_id.ToArray();
-        int node = core._playerAriaNode._aria_id;
-
-        SingletonMonobehaviour<GameDataManager>.instance.CheckPointSave();
-        var checkpoint = ReadSlot(scene, 0);
-        Assert.Equal(0, checkpoint._sneakingSaveData._current_stage_id);
-        Assert.Equal(hand, checkpoint._sneakingSaveData._hand_cards);
-
-        SingletonMonobehaviour<PartController>.instance.ChangePart(Part.TITLE, new OpenTitlePartData(false));
-        scene.Settle();
-        scene.Press("DownMove", "Decision", "UpMove", "Decision");   // LOAD_GAME, slot 0
-        Stage.Play();
-
-        Assert.Equal(Part.SNEAKING, scene.Part);
-        core = Stage.Player;
-        Assert.Equal(7, core.cost);
-        Assert.Equal(core._damage.GetMaxHP() - 5, core._damage.GetCurrentHP());
-        Assert.Equal(37, core._hideParam.hide_param);
-        Assert.Equal(hand, core._handCard.cards_id.ToArray());
-        Assert.Equal(node, core._playerAriaNode._aria_id);
-        Assert.Equal(0, ReadUserFile(scene)._save_slot_cash);
-        Assert.Empty(scene.Errors);
-    }
-
-    /// <summary>J29 autosave: coming back to the hub from a stage writes slot 0, without the stage.</summary>
-    [Fact]
-    public void Returning_to_the_hub_from_a_stage_autosaves()
-    {
-        using var scene = Stage.Start();
-        scene.Player._progressData.SetEventProgress(5);
-        Assert.False(File.Exists(SlotFile(scene, 0)));
-
-        SingletonMonobehaviour<PartController>.instance.ChangePart(Part.PREPARE);
-        scene.Settle();
-
-        var auto = ReadSlot(scene, 0);
-        Assert.Equal(5, auto._progressSaveData._event_progress);
-        Assert.Equal(-1, auto._sneakingSaveData._current_stage_id);
         Assert.Empty(scene.Errors);
     }
 

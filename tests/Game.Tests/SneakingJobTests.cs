@@ -479,17 +479,25 @@ public class SneakingJobTests
         player._zpStatus._zp = 30;
         player._grantBadStatus.PlusBadStateExperience(GrantBadStatus.eBadStateType.UNDRESSING, 120, GrantBadStatus.eRestraintType.NONE);
         player._grantBuff.AddBuff(GrantBuff.eBuffType.DAMAGE_REDUCE, 50, 2);
+        player.ChangeCost(3);
+        player._hideParam.SetHideParam(37);
         Stage.Play();
         int[] hand = player._handCard.cards_id.ToArray();
+        int cost = player.cost;
+        int area = player._playerAriaNode._aria_id;
 
-        // What a checkpoint writes, read back as the title's load does (SelectSaveSlot_Menu.DataLoad).
+        // A checkpoint (J29) writes the autosave slot; the title's LOAD_GAME on slot 0 resumes the stage (J2).
         GameDataManager.instance.CheckPointSave();
-        GameDataManager.instance.LoadPlayerData(Path.Combine(scene.dataPath, "Save/AutoSaveData"));
-        PartController.instance.ChangePart(Part.SNEAKING, new SneakingPartData(0, false, scene.Player._sneakingData));
+        Assert.Equal(0, SaveLoadTests.ReadSlot(scene, 0)._sneakingSaveData._current_stage_id);
+        PartController.instance.ChangePart(Part.TITLE, new OpenTitlePartData(false));
         scene.Settle();
+        scene.Press("DownMove", "Decision", "UpMove", "Decision");
         Stage.Play();
 
+        Assert.Equal(Part.SNEAKING, scene.Part);
+        Assert.Equal(0, SaveLoadTests.ReadUserFile(scene)._save_slot_cash);
         player = Stage.Player;
+        Assert.Equal((cost, 37, area), (player.cost, player._hideParam.hide_param, player._playerAriaNode._aria_id));
         Assert.NotSame(bandit, Stage.Enemies.Single());
         Assert.Equal((4, 9, 59), (Stage.Enemies[0]._enemy_id, Stage.Enemies[0]._damage.GetCurrentHP(), Stage.Enemies[0]._nextUseSkillCash._id));
         Assert.Equal(28, player._damage.GetCurrentHP());

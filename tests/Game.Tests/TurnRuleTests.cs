@@ -20,13 +20,13 @@ public class TurnRuleTests
         using var scene = Stage.Start();
         var progress = StageManager.instance._stageProgress;
 
+        // Seed 0: the stand-in's draws of 1..100 are 73, then 82.
+        UnityEngine.Random.InitState(0);
         progress._encount_gauge = 0;
-        bool met = progress.IsEncount(50); // 10 + the sum 3 + 6 + 9 of (100 - 50) / 10 - 2 = 3 steps
-        Assert.Equal(met ? 0 : 28, progress._encount_gauge);
-
-        progress._encount_gauge = 0;
-        met = progress.IsEncount(100); // fully hidden: the floor of 10
-        Assert.Equal(met ? 0 : 10, progress._encount_gauge);
+        Assert.False(progress.IsEncount(50)); // 10 + the sum 3 + 6 + 9 of (100 - 50) / 10 - 2 = 3 steps; 73 > 28
+        Assert.Equal(28, progress._encount_gauge);
+        Assert.False(progress.IsEncount(100)); // fully hidden: the floor of 10 adds up; 82 > 38
+        Assert.Equal(38, progress._encount_gauge);
 
         progress._encount_gauge = 90;
         Assert.True(progress.IsEncount(100));
