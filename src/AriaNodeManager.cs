@@ -349,7 +349,7 @@ public class AriaNodeManager
 
     public void SetBossAriaNode(int aria_id)
     {
-        _bossAriaNode = ariaNodes.Where(x => x._aria_id == aria_id).FirstOrDefault();
+        _bossAriaNode = ariaNodes.Where(x => x != null && x._aria_id == aria_id).FirstOrDefault();
     }
 
     /// <summary>
