@@ -81,8 +81,7 @@ public class BattleEncountProgress{
         int setting_encount_enemy_count = max_enemy_can_appear_count - current_weak_count;
 
         // Takes the smaller of the setting and the free slots. If 4 or more weak enemies are
-        // present this is zero or negative, and CalculateEncountEnemyCount returns 0 only for
-        // exactly 0.
+        // present this is zero or negative, and CalculateEncountEnemyCount returns 0 for either.
         int max_enemy_encount = SneakingSetting._max_enemy_encount > setting_encount_enemy_count ? setting_encount_enemy_count : SneakingSetting._max_enemy_encount;
 
         //エンカウント数
@@ -266,9 +265,8 @@ public class BattleEncountProgress{
     /// <param name="max_enemy_encount"></param>
     /// <param name="is_strong_enemy"></param>
     private int CalculateEncountEnemyCount(int max_enemy_encount, bool is_strong_enemy) {
-        // Only exactly zero short-circuits. A negative max reaches Random.Range(0, negative),
-        // whose result plus 1 can be zero or less.
-        if(max_enemy_encount == 0) {
+        // Zero or a negative max short-circuits, so no encounter happens.
+        if(max_enemy_encount <= 0) {
             return 0;
         }
         if(is_strong_enemy) {
