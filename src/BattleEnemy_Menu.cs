@@ -197,6 +197,8 @@ public class BattleEnemy_Menu : MenuBase
             for (int i = 0; i < _enemySpriteDatas.Length; i++)
             {
                 EnemySpriteData enemySpriteData = _enemySpriteDatas[i];
+                if (enemySpriteData == null)
+                    continue;
 
                 // In these stages the slot types are shared. Weak enemies use weak slots, strong
                 // enemies use strong or boss slots, and a boss may use strong or boss slots.
@@ -336,6 +338,9 @@ public class BattleEnemy_Menu : MenuBase
         // not.
         foreach (var item in _enemySpriteDatas)
         {
+            if (item == null)
+                continue;
+
             item.SetUseValue(null);
 
             item._enemySpriteCanvasGroup.alpha = 0;
@@ -436,7 +441,7 @@ public class BattleEnemy_Menu : MenuBase
     {
         // This relies on the boss entry always existing. With no boss entry, FirstOrDefault
         // returns null and the call throws.
-        return _enemySpriteDatas.Where(x => x._enemyType == EnemyCore.eEnemyType.BOSS).FirstOrDefault()._enemyImage.transform.position;
+        return _enemySpriteDatas.Where(x => x != null && x._enemyType == EnemyCore.eEnemyType.BOSS).FirstOrDefault()._enemyImage.transform.position;
     }
 
     #endregion
