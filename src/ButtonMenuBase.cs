@@ -17,8 +17,8 @@ public abstract class ButtonMenuBase : MenuBase
 {
 
     /// <summary>
-    /// Frame that highlights the selected button. Many methods check it for null because some menus
-    /// have none, but Close and Terminate call it without a check.
+    /// Frame that highlights the selected button. Methods check it for null because some menus
+    /// have none.
     /// </summary>
     [SerializeField] protected SelectButtonFrame _buttonFrame; //ボタンフレーム
 
@@ -122,13 +122,13 @@ public abstract class ButtonMenuBase : MenuBase
 
     public async override UniTask Close(bool is_wait_close = true)
     {
-        _buttonFrame.InvalidCursor();
+        if(_buttonFrame != null) { _buttonFrame.InvalidCursor(); }
         await base.Close();
     }
 
     public override async UniTask Terminate()
     {
-        _buttonFrame.InvalidCursor();
+        if(_buttonFrame != null) { _buttonFrame.InvalidCursor(); }
         await base.Terminate();
     }
 
@@ -300,7 +300,7 @@ public abstract class ButtonMenuBase : MenuBase
             sortedButtonPosition = positions.Where(x => x.x == centerPos.x && x.y > centerPos.y).OrderBy(x => x.y);
             if (!sortedButtonPosition.Any())
             {
-                sortedButtonPosition = positions.Where(x => x.y > centerPos.y).OrderBy((x) => x.x).OrderBy(x => Mathf.Abs(centerPos.x - x.x));
+                sortedButtonPosition = positions.Where(x => x.y > centerPos.y).OrderBy((x) => x.y).OrderBy(x => Mathf.Abs(centerPos.x - x.x));
             }
         }
         else if (is_vector_x && !is_vector_plus)
@@ -687,20 +687,21 @@ public abstract class ButtonMenuBase : MenuBase
             {
                 add_objs[i] = UtilityExpand.Instantiate(_buttonPrefab, _buttonParentTr);
                 add_objsRect[i] = add_objs[i].GetComponent<RectTransform>();
-                // New buttons take over the positions of the buttons they displace. The indexes
-                // here still refer to the list before insertion.
-                add_objsRect[i].anchoredPosition = _buttonRectTransforms[i + insert_index].anchoredPosition;
+                // New buttons take over the positions of the buttons they displace, or grid slots
+                // past the old end. The indexes here still refer to the list before insertion.
+                int index = i + insert_index;
+                add_objsRect[i].anchoredPosition = index < _buttonRectTransforms.Count ? _buttonRectTransforms[index].anchoredPosition : new Vector2(index % buttonCount.y * _buttonDistance.x, -(index / buttonCount.y) * _buttonDistance.y);
             }
 
             //最大値を取得
             int max_button_count = _buttons.Count;
             //挿入してる間の部分を一つ下にずらす
-            for(int i = insert_index + add_button_count - 1; i < max_button_count - add_button_count; ++i)
+            for(int i = insert_index; i < max_button_count - add_button_count; ++i)
             {
                 _buttonRectTransforms[i].anchoredPosition = _buttonRectTransforms[i + add_button_count].anchoredPosition;
             }
             //最後 - 挿入数分を、数分ずらす
-            for(int i = max_button_count - add_button_count; i < max_button_count; ++i)
+            for(int i = Mathf.Max(insert_index, max_button_count - add_button_count); i < max_button_count; ++i)
             { 
                 int index = i + add_button_count;
                 // The tail buttons are given grid slots one insert-count further along, beyond the
@@ -775,7 +776,7 @@ public abstract class ButtonMenuBase : MenuBase
         }
 
         //カーソルを最前面に持ってくる
-        _buttonFrame.transform.SetAsLastSibling();
+        if(_buttonFrame != null) { _buttonFrame.transform.SetAsLastSibling(); }
     }
 
     //特定のボタンを作る。
@@ -877,6 +878,7 @@ public abstract class ButtonMenuBase : MenuBase
 
         if(_buttonRectTransforms.Count > 0)
         {
+            _select_button_index = Mathf.Clamp(_select_button_index, 0, _buttonRectTransforms.Count - 1);
             var targetPos = (Vector2)_buttonRectTransforms[_select_button_index].localPosition;
             
             if(_buttonFrame != null)

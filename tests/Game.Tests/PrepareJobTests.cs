@@ -81,6 +81,10 @@ public class PrepareJobTests
         Assert.Equal("Deck", Hub.Field<TMPro.TextMeshProUGUI>(menu, "_buttonNameText").text);
         scene.Press("RightMove");
         Assert.Equal("Memory", Hub.Field<TMPro.TextMeshProUGUI>(menu, "_buttonNameText").text);
+        // Up from System: Guild and Inn share the nearest column above it, and the nearer Inn is taken.
+        menu.ChangeFocusButtons(Array.IndexOf(menu._useButtonTypes, B.SYSTEM));
+        scene.Press("UpMove");
+        Assert.Equal("Inn", Hub.Field<TMPro.TextMeshProUGUI>(menu, "_buttonNameText").text);
 
         // The home talk of chapter 1, event 1 (id 10021) marks the HOME button, and only it.
         var marks = Hub.Field<Transform>(scene.Menu<PrepareNextMark_Menu>(), "_parentTr").Cast<RectTransform>().Where(t => t.gameObject.activeSelf);
