@@ -119,6 +119,7 @@ public class CheckWindow_Menu : ButtonMenuBase
             () => _is_active == false,
             () =>
             {
+                _is_select_ok = false;
                 _is_active = false;
             });
 
