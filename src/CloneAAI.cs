@@ -30,8 +30,11 @@ public class CloneAAI : IDecideAI
             {
                 Debug.LogError(e.ToString() + "スキル数:" + use_skill_indexs.Length + " スキルIndex:" + zero_ratio_index);
             }
-            var skill_id = characterStatusData._skill_ids[zero_ratio_index];
-            return SingletonMonobehaviour<MasterDataManager>.instance.GetMasterData<Skill_MasterData>().GetData(skill_id);
+            if (zero_ratio_index >= 0)
+            {
+                var skill_id = characterStatusData._skill_ids[zero_ratio_index];
+                return SingletonMonobehaviour<MasterDataManager>.instance.GetMasterData<Skill_MasterData>().GetData(skill_id);
+            }
         }
         // Slot 6 is offered only while the player has a buff with more than one turn left, as
         // IsBuffActive defines it.
