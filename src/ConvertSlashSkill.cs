@@ -69,7 +69,7 @@ public class ConvertSlashSkill : ISkill
             // 合計値をスキルの一枚あたりの参照数で割る
             for (int i = 0; i < max_cost_card_indexs.Length; i++)
             {
-                player_draw_add_cost += handCard.GetCard(max_cost_card_indexs[i])._card_cost - handCard.minus_costs[i];
+                player_draw_add_cost += handCard.GetCard(max_cost_card_indexs[i])._card_cost - handCard.minus_costs[max_cost_card_indexs[i]];
             }
             // Integer division, so _param[1] must not be 0. Cards costing 4 and 3 with no
             // reductions and _param[1] = 2 give 7 / 2 = 3.
