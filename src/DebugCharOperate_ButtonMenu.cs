@@ -23,7 +23,7 @@ public class DebugCharOperate_ButtonMenu : ButtonMenuBase
     /// Highest index for each field, in eDebugCharButtonType order; every field runs from 0 to its
     /// entry, so entry 1 is the top restraint level.
     /// </summary>
-    private int[] _maxIndex = { 1, 6, 14, 3, 2, 1, 1, 1, 1, 2, 2, 1, 3 };
+    private int[] _maxIndex = { 13, 2, 14, 3, 2, 1, 1, 1, 1, 2, 2, 1, 3 };
 
     public override void Initialize()
     {
