@@ -114,7 +114,7 @@ public class Deck
             int card_id = _remainCards[i];
             Card_MasterData.CardData cardMasterdata = cardMasterData.GetData(card_id);
 
-            // The excluded id is only skipped while finding the highest cost value.
+            // The excluded id is skipped both while finding the highest cost value and when picking the card.
             if(cardMasterdata._card_cost > max_cost && card_id != remove_card_id)
             {
                 max_cost = cardMasterdata._card_cost;    
@@ -129,6 +129,6 @@ public class Deck
 
         // Ties at the highest cost are broken by a random sort key, so equal-cost cards are picked
         // at random.
-        return _remainCards.Where(x => cardMasterData.GetData(x)._card_cost == max_cost).OrderBy(x => Random.Range(0, 100)).FirstOrDefault();
+        return _remainCards.Where(x => x != remove_card_id && cardMasterData.GetData(x)._card_cost == max_cost).OrderBy(x => Random.Range(0, 100)).FirstOrDefault();
     }
 }
