@@ -31,12 +31,19 @@ public class DirectionLoseTalkPlayer : DirectionPlayerBase
             return;
         }
 
+        //削除処理が既に開始されている場合は何もしない。
+        if (this._play_message_index > this._directionLoseTalkData._messages.Length)
+        {
+            return;
+        }
+
         //シーケンスの設定。
         _sequence = DOTween.Sequence();
 
         if (this._play_message_index >= this._directionLoseTalkData._messages.Length)
         {
             //演出が完了した場合は、メッセージの削除を行う。
+            this._play_message_index++;
             _sequence.Append(this._loseTalkMenu.ClearTextBox(talk_speed));
             _sequence.OnComplete(() =>
             {
