@@ -62,11 +62,14 @@ public class DirectionTalkPlayer : DirectionPlayerBase
             return;
         }
 
+        if (_play_message_index > _directionTalkData._messages.Length) return;
+
         _sequence = DOTween.Sequence();
         // After the last message the box is cleared and the callback runs at once, without waiting
         // for the clear animation; _is_play goes false only after the sequence ends.
         if (_play_message_index >= _directionTalkData._messages.Length)
         {
+            _play_message_index++;
             _sequence.Append(_sneakingTalkMenu.ClearTextBox(speed));
             _sequence.AppendInterval(0.2f);
             _sequence.Play();
