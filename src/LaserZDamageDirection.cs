@@ -28,7 +28,7 @@ public class LaserZDamageDirection : IDirectionZDamage
         int skill_id = directionZPDamageData._z_skill_id;
         int zp_before = directionZPDamageData._before_zp;
         int[] zp_damages = directionZPDamageData._z_damages;
-        // The damage array must hold at least 19 entries: index 0 is used for the first nine hits
+        // The damage array must hold at least 19 entries: indices 0 to 8 are used for the first nine hits
         // and indices 9 to 18 for the last ten.
         int zp_damage_value = zp_damages[0];
         int damage_count = zp_damages.Length;
@@ -100,6 +100,7 @@ public class LaserZDamageDirection : IDirectionZDamage
         //ダメージ
         for(int i=0; i<9; i++)
         {
+            int first_damage_index = i;
             sequence.AppendCallback(() =>
             {
                 playerSpriteMenu.ChangeZDamageSprite(true);
@@ -112,9 +113,8 @@ public class LaserZDamageDirection : IDirectionZDamage
                 bool silent = playerStateData._silent_value == 1 ? true : false;
                 onomatopiaMenu.DisplayOnomatopia(playerStateData._estrus_value, silent, 1f, speed);
 
-                // Adds zp_damages[0] each round instead of zp_damages[i], so this stage ends nine
-                // times that value above the start.
-                zp_before += zp_damages[0];
+                // Adds the damage entry for this round to the gauge.
+                zp_before += zp_damages[first_damage_index];
                 playerStatusMenu.SetZPGaugeValue(zp_before);
 
                 Vector2 pos = playerSpriteMenu.GetDamagePos();
