@@ -15,6 +15,7 @@ public class PlayerSprite_Menu : MenuBase
     /// the sprite's name matches.
     /// </summary>
     private Dictionary<string, Vector2> _trimOffsetPos; // key=Sprite名, value=補正量
+    private Dictionary<Image, Vector2> _defaultSpritePos = new Dictionary<Image, Vector2>(); // key=Image, value=初期座標
 
     [SerializeField] private float _normal_fade_time = 0.4f;
     [SerializeField] private float _quick_fade_time = 0.2f;
@@ -79,6 +80,7 @@ public class PlayerSprite_Menu : MenuBase
         for (int i = 0; i < _playerSprites.Length; i++)
         {
             _playerSprites[i] = _playerCanvasGroup.gameObject.transform.GetChild(i).GetComponent<Image>();
+            _defaultSpritePos[_playerSprites[i]] = _playerSprites[i].rectTransform.anchoredPosition;
         }
 
         _playerMoveSprites[0] = _parentPlayerMoveTr.gameObject.transform.GetChild(0).GetComponent<Image>();
@@ -86,12 +88,14 @@ public class PlayerSprite_Menu : MenuBase
         _playerMoveSpriteRects[0] = _playerMoveSprites[0].GetComponent<RectTransform>();
 
         _moveSpritesInitialPos[0] = _playerMoveSpriteRects[0].anchoredPosition;
+        _defaultSpritePos[_playerMoveSprites[0]] = _moveSpritesInitialPos[0];
 
         _playerMoveSprites[1] = _parentPlayerMoveTr.gameObject.transform.GetChild(1).GetChild(0).GetComponent<Image>();
 
         _playerMoveSpriteRects[1] = _playerMoveSprites[1].GetComponent<RectTransform>();
 
         _moveSpritesInitialPos[1] = _playerMoveSpriteRects[1].anchoredPosition;
+        _defaultSpritePos[_playerMoveSprites[1]] = _moveSpritesInitialPos[1];
 
         _playerRect = _playerCanvasGroup.gameObject.GetComponent<RectTransform>();
     }
@@ -359,6 +363,10 @@ public class PlayerSprite_Menu : MenuBase
         if (_trimOffsetPos.TryGetValue(sprite.name, out Vector2 offsetPos))
         {
             image.rectTransform.anchoredPosition = offsetPos;
+        }
+        else if (_defaultSpritePos.TryGetValue(image, out Vector2 defaultPos))
+        {
+            image.rectTransform.anchoredPosition = defaultPos;
         }
     }
 
