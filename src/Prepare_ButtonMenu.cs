@@ -24,6 +24,8 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 
 	private bool _is_set_advaice_message_flag = false;
 
+	private bool _is_displaying_game_clear_message = false;
+
 	public ePrepareButtonType[] _useButtonTypes;
 
 	public int select_button_index => _select_button_index;
@@ -246,11 +248,17 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 
 	private async void DisplayGameClearMessage()
 	{
+		if (_is_displaying_game_clear_message)
+		{
+			return;
+		}
+		_is_displaying_game_clear_message = true;
 		DecisionWindow_Menu decisionMenu = SingletonMonobehaviour<MenuManager>.instance.GetMenu<DecisionWindow_Menu>();
 		string closeText = SingletonMonobehaviour<TextAssetManager>.instance.GetSystemMessage(200019);
 		await decisionMenu.Open(closeText, is_wait_open: true);
 		await decisionMenu.WaitUntilClose();
 		SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._progressData.SetEventProgress(1);
+		_is_displaying_game_clear_message = false;
 	}
 
 	private async void DisplayAdviceMessage()
@@ -307,9 +315,7 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 
 	protected override void ChangeSelectButton()
 	{
-		// This indexes _buttons before the empty and range checks below. An out-of-range index
-		// throws here, before the clamp can correct it.
-		_selectButtonFramePrepareMenu.SetParentTr(_buttons[_select_button_index]);
+		// _buttons is indexed only after the empty and range checks below.
 		if (_buttons.Count == 0)
 		{
 			return;
@@ -322,6 +328,7 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 		{
 			_select_button_index = _buttons.Count - 1;
 		}
+		_selectButtonFramePrepareMenu.SetParentTr(_buttons[_select_button_index]);
 		RectTransform rectTransform = _buttonRectTransforms[_select_button_index];
 		Vector2 pos = Vector2.zero;
 		if (_buttonFrame != null)
