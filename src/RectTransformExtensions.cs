@@ -10,14 +10,14 @@ public static class RectTransformExtensions
     /// </summary>
     public static void SetPivotWithKeepingPosition(this RectTransform rectTransform, Vector2 targetPivot)
     {
-        // Moving the pivot shifts the rect by sizeDelta times the pivot change. Width 200 going
-        // from pivot 0 to 0.5 adds 100 to x. This equals the real size only when the anchors
-        // coincide.
+        // Moving the pivot shifts the rect by its actual size times the pivot change. Width 200 going
+        // from pivot 0 to 0.5 adds 100 to x. The actual size is used because sizeDelta differs from
+        // it when the anchors do not coincide.
         var deltaPivot = targetPivot - rectTransform.pivot;
         rectTransform.pivot = targetPivot;
 
         // サイズ分ずらす
-        var deltaPos = new Vector2(rectTransform.sizeDelta.x * deltaPivot.x, rectTransform.sizeDelta.y * deltaPivot.y);
+        var deltaPos = new Vector2(rectTransform.rect.width * deltaPivot.x, rectTransform.rect.height * deltaPivot.y);
         rectTransform.anchoredPosition += deltaPos;
     }
 
