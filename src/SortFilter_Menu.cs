@@ -174,10 +174,19 @@ public class SortFilter_Menu : ButtonMenuBase
     }
     private void ApplySortAndFilter()
     {
-        // The same data object gets passed on, so later toggles here also change the card menu's
-        // current settings.
-        _possessionCardMenu.ApplySortFilter(_sortFilterData);
+        // A copy of the data object gets passed on, so later toggles here don't change the card
+        // menu's current settings until the next Apply.
+        _possessionCardMenu.ApplySortFilter(CopySortFilterData(_sortFilterData));
         CloseMenu();
+    }
+    private static DeckCardSortFilterData CopySortFilterData(DeckCardSortFilterData source)
+    {
+        var copy = new DeckCardSortFilterData();
+        copy.SelectedCosts = new HashSet<int>(source.SelectedCosts);
+        copy.SelectedColors = new HashSet<DeckCardSortFilterData.eCardColorType>(source.SelectedColors);
+        copy.SelectedSkillEffects = new HashSet<DeckCardSortFilterData.eSkillEffectType>(source.SelectedSkillEffects);
+        copy.CurrentSortType = source.CurrentSortType;
+        return copy;
     }
     protected override void DoCancel()
     {

@@ -138,6 +138,11 @@ public class DeckEditTests
         // Cost 2 off again and sorted by colour (job type), ids rising within each.
         scene.Press("Decision", "RightMove", "RightMove", "Decision", "DownMove", "DownMove", "DownMove", "LeftMove", "Decision", "DownMove", "Decision");
         Assert.Equal(new[] { 1, 3, 4, 5, 8, 7, 9, 10, 11, 0, 2, 6 }, Listed(scene));
+
+        // Cost 2 on, then Cancel: the list, rebuilt by choosing the deck slot again, keeps what was applied.
+        scene.Press("Decision", "RightMove", "RightMove", "Decision", "Cancel");
+        scene.Press("LeftMove", "Decision", "Decision");
+        Assert.Equal(new[] { 1, 3, 4, 5, 8, 7, 9, 10, 11, 0, 2, 6 }, Listed(scene));
         Assert.Empty(scene.Errors);
     }
 }
