@@ -23,6 +23,10 @@ public class TentacleNestAI : IDecideAI
             // The first candidate with a ratio of 0 is the finishing skill. IndexOf gives a
             // position in the candidate list, not a skill slot.
             var zero_ratio_index = use_ratio.ToList().IndexOf(0);
+            if (zero_ratio_index < 0)
+            {
+                return ((IDecideAI)this).GeneralChoiceSkill(use_skill_indexs, characterStatusData, mineCore);
+            }
 
             try
             {
