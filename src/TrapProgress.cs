@@ -18,10 +18,9 @@ public class TrapProgress
     // =============================================
     public bool IsHitTrap()
     {
-        // The debuff value is read but discarded; only the difficulty setting affects the trap
-        // chance.
-        _ = SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore._unableActFlagStatus._trap_probability_debuff;
-        int trap_probability = SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._progressData._difficultyData._trap_probability;
+        // The debuff value is added to the trap chance given by the difficulty setting.
+        int trap_probability_debuff = SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore._unableActFlagStatus._trap_probability_debuff;
+        int trap_probability = SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._progressData._difficultyData._trap_probability + trap_probability_debuff;
         // Range(0, 100) yields 0 through 99, so a setting of 100 always triggers and 0 never does.
         return Random.Range(0, 100) < trap_probability;
     }
