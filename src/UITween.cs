@@ -24,7 +24,7 @@ public class UITween
     /// </summary>
     public static void UndoScale(RectTransform rectTransform)
     {
-        rectTransform.localScale = Vector2.one;
+        rectTransform.localScale = Vector3.one;
     }
 
     /// <summary>
