@@ -65,7 +65,10 @@ public class UtilitySkill
             case SkillManager.eSkillEffectType.WEAK_ENEMY_ATTACK:
                 // Only the first remaining target's HP is checked, yet the bonus then applies to
                 // every target and every hit.
-                if (SingletonMonobehaviour<BattleUnitManager>.instance.battleEnemies[targets_id[0]]._damage.GetCurrentHP() <= skillData._param[1])
+                IDamage weakTarget = targets_id[0] == -1
+                    ? (IDamage)SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore._damage
+                    : enemyCores[targets_id[0]]._damage;
+                if (weakTarget.GetCurrentHP() <= skillData._param[1])
                 {
                     damage += skillData._param[2];
                 }
