@@ -31,7 +31,8 @@ public class YuliaAI : IDecideAI
             {
                 Debug.LogError(e.ToString() + "スキル数:" + use_skill_indexs.Length + " スキルIndex:" + zero_ratio_index);
             }
-            skill_id = characterStatusData._skill_ids[zero_ratio_index];
+            // With no ratio-0 candidate, slot 0 is used as when the player is not CraZed.
+            skill_id = characterStatusData._skill_ids[zero_ratio_index >= 0 ? zero_ratio_index : 0];
         }
         else
         {
