@@ -10,16 +10,16 @@ public class BadStatusBase
 {
     /// <summary>
     /// Slot names the enemy AI uses to index GrantBadStatus._badStates, in slot order:
-    /// Defense = 0 (NONE), CraZed = 1 (RESTRAINT_UPPER_BODY), ObSessioN = 2 (RESTRAINT_LOWER_BODY),
-    /// safetY = 3 (LIGHT_CLOTHES), LighTencouNt = 4 (UNDRESSING).
+    /// Defense = 0 (NONE), Crazed = 1 (RESTRAINT_UPPER_BODY), Obsession = 2 (RESTRAINT_LOWER_BODY),
+    /// Safety = 3 (LIGHT_CLOTHES), LightEncount = 4 (UNDRESSING).
     /// </summary>
     public enum eBadState
     {
         Defense,
-        CraZed,
-        ObSessioN,
-        safetY,
-        LighTencouNt,
+        Crazed,
+        Obsession,
+        Safety,
+        LightEncount,
     }
 
     /// <summary> What GrantBadStatus.DoEffectBadStatus runs. </summary>

@@ -6,9 +6,9 @@ public class CloneAAI : IDecideAI
     public Skill_MasterData.SkillData GetUseSkill(int[] use_skill_indexs, CharacterStatus_MasterData.CharacterStatusData characterStatusData, EnemyCore mineCore)
     {
         var playerCore = StageManager.instance._ariaNodeManager._playerCore;
-        // Same finishing-skill rule as the other enemies: the player is defeated, has no CraZed
-        // level and has some ObSessioN level.
-        if (playerCore._damage.IsDeath() == true && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.CraZed]._level == 0 && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.ObSessioN]._level > 0)
+        // Same finishing-skill rule as the other enemies: the player is defeated, has no Crazed
+        // level and has some Obsession level.
+        if (playerCore._damage.IsDeath() == true && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.Crazed]._level == 0 && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.Obsession]._level > 0)
         {
             var use_ratios = characterStatusData._skill_use_ratios;
 

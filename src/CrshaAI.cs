@@ -9,7 +9,7 @@ public class CrshaAI : IDecideAI
         // check whether slot 1 is present.
         var choice = 0;
         var playerCore = StageManager.instance._ariaNodeManager._playerCore; //プレイヤーのコア参照
-        var isGoodSafety = playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.safetY]._level > 0;
+        var isGoodSafety = playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.Safety]._level > 0;
         var isDefensed = playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.Defense]._level > 0;
 
         if (use_skill_indexs.Contains(1)) // restraintSkillを持っているか否かで判定
@@ -45,7 +45,7 @@ public class CrshaAI : IDecideAI
         else
         {
             // The single & always evaluates both sides, so a random number is drawn even without
-            // safetY. With safetY, slot 3 has a 50% chance.
+            // Safety. With Safety, slot 3 has a 50% chance.
             if (UnityEngine.Random.Range(0, 10 * 10) < 5 * 10 & isGoodSafety)
             {
                 choice = 3;
@@ -56,11 +56,11 @@ public class CrshaAI : IDecideAI
             }
         }
 
-        // Slot 3 falls back to slot 0 once LighTencouNt is at its maximum level and one experience
+        // Slot 3 falls back to slot 0 once LightEncount is at its maximum level and one experience
         // short of its need, or more.
         if (choice == 3)
         {
-            var preLightSpirit = playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.LighTencouNt];
+            var preLightSpirit = playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.LightEncount];
             if (preLightSpirit._level == preLightSpirit._max_level && preLightSpirit._experience >= preLightSpirit._need_experience - 1)
             {
                 choice = 0;
@@ -77,7 +77,7 @@ public class CrshaAI : IDecideAI
     {
         var choice = 0;
         var playerCore = StageManager.instance._ariaNodeManager._playerCore; //プレイヤーのコア参照
-        var isGoodSafety = playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.safetY]._level > 0;
+        var isGoodSafety = playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.Safety]._level > 0;
         if (Utility.Probability(6 * 10) || playerCore._damage.IsDeath())
         {
             choice = 4;
@@ -98,7 +98,7 @@ public class CrshaAI : IDecideAI
             }
             else if (isGoodSafety)
             {
-                // With safetY, out of 100: 30 gives slot 1, 30 gives slot 2, 20 gives slot 3 and
+                // With Safety, out of 100: 30 gives slot 1, 30 gives slot 2, 20 gives slot 3 and
                 // 20 gives slot 0.
                 int ran = UnityEngine.Random.Range(0, 10 * 10);
                 if (ran < 3 * 10)
@@ -120,7 +120,7 @@ public class CrshaAI : IDecideAI
             }
             else
             {
-                // Without safetY, out of 100: 40 gives slot 1, 40 gives slot 2 and 20 gives slot
+                // Without Safety, out of 100: 40 gives slot 1, 40 gives slot 2 and 20 gives slot
                 // 0.
                 int ran = UnityEngine.Random.Range(0, 10 * 10);
                 if (ran < 4 * 10/*40%*/ )
@@ -137,10 +137,10 @@ public class CrshaAI : IDecideAI
                 }
             }
 
-            // Same LighTencouNt cap check as in GetUseSkill. Slot 4 skips it.
+            // Same LightEncount cap check as in GetUseSkill. Slot 4 skips it.
             if (choice == 3)
             {
-                var preLightSpirit = playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.LighTencouNt];
+                var preLightSpirit = playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.LightEncount];
                 if (preLightSpirit._level == preLightSpirit._max_level && preLightSpirit._experience >= preLightSpirit._need_experience - 1)
                 {
                     choice = 0;

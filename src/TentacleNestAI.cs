@@ -6,9 +6,9 @@ public class TentacleNestAI : IDecideAI
     public Skill_MasterData.SkillData GetUseSkill(int[] use_skill_indexs, CharacterStatus_MasterData.CharacterStatusData characterStatusData, EnemyCore mineCore)
     {
         var playerCore = StageManager.instance._ariaNodeManager._playerCore;
-        // Finishing branch: runs only when the player is defeated, has no CraZed level and has
-        // some ObSessioN level.
-        if (playerCore._damage.IsDeath() == true && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.CraZed]._level == 0 && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.ObSessioN]._level > 0)
+        // Finishing branch: runs only when the player is defeated, has no Crazed level and has
+        // some Obsession level.
+        if (playerCore._damage.IsDeath() == true && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.Crazed]._level == 0 && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.Obsession]._level > 0)
         {
             // Use ratios are indexed by skill slot, so each candidate's ratio is looked up through
             // its slot index.

@@ -7,9 +7,9 @@ public class YuliaAI : IDecideAI
     {
         var playerCore = StageManager.instance._ariaNodeManager._playerCore;
         int skill_id = 0;
-        // The finishing skill takes priority. Otherwise CraZed picks slot 2 and anything else
+        // The finishing skill takes priority. Otherwise Crazed picks slot 2 and anything else
         // picks slot 0, with no random roll.
-        if (playerCore._damage.IsDeath() == true && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.CraZed]._level == 0 && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.ObSessioN]._level > 0)
+        if (playerCore._damage.IsDeath() == true && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.Crazed]._level == 0 && playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.Obsession]._level > 0)
         {
             var use_ratios = characterStatusData._skill_use_ratios;
 
@@ -31,12 +31,12 @@ public class YuliaAI : IDecideAI
             {
                 Debug.LogError(e.ToString() + "スキル数:" + use_skill_indexs.Length + " スキルIndex:" + zero_ratio_index);
             }
-            // With no ratio-0 candidate, slot 0 is used as when the player is not CraZed.
+            // With no ratio-0 candidate, slot 0 is used as when the player is not Crazed.
             skill_id = characterStatusData._skill_ids[zero_ratio_index >= 0 ? zero_ratio_index : 0];
         }
         else
         {
-            if (playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.CraZed]._level > 0)
+            if (playerCore._grantBadStatus._badStates[(int)BadStatusBase.eBadState.Crazed]._level > 0)
             {
                 skill_id = characterStatusData._skill_ids[2];
             }
