@@ -3,7 +3,7 @@ using Xunit;
 using Buff = GrantBuff.eBuffType;
 
 /// <summary>
-/// The rules J20–J22 and J19 rest on: damage with buffs, death, healing, escape odds and experience,
+/// The rules that battles and escapes rest on: damage with buffs, death, healing, escape odds and experience,
 /// the card jobs' bonuses. Skills run through SkillManager as cards and enemies run them.
 /// </summary>
 public class BattleRuleTests

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J37 debug panels and J38 balance inspectors on a running stage or hub. The stand-in GUI never clicks, so
+/// Debug panels and balance inspectors on a running stage or hub. The stand-in GUI never clicks, so
 /// a button is pressed the way DebugButton.CreateButton does on a click: its callback gets its _value.
 /// </summary>
 public class DebugPanelTests

@@ -3,7 +3,7 @@ using Xunit;
 using B = Prepare_ButtonMenu.ePrepareButtonType;
 using Part = PartController.ePartType;
 
-/// <summary>J12 deck edit and the deck rules, played through DeckEdit_Menu and its button menus.</summary>
+/// <summary>Deck edit and the deck rules, played through DeckEdit_Menu and its button menus.</summary>
 public class DeckEditTests
 {
     // The default deck: three copies of cards 0..9, as the default save lists them.

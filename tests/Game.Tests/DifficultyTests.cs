@@ -3,7 +3,7 @@ using Xunit;
 using B = Prepare_ButtonMenu.ePrepareButtonType;
 using D = DifficultWindow_Menu.eDifficultyType;
 
-/// <summary>J15 difficulty window (prepare system menu → DIFFICULTY): presets and the custom fields' bounds.</summary>
+/// <summary>The difficulty window (prepare system menu → DIFFICULTY): presets and the custom fields' bounds.</summary>
 public class DifficultyTests
 {
     private static GameScene OpenDifficulty()

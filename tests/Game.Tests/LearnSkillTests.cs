@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 using B = Prepare_ButtonMenu.ePrepareButtonType;
 
-/// <summary>J13 learning cards on the skill tree (deck edit's LEARN), and its unlock and experience rules.</summary>
+/// <summary>Learning cards on the skill tree (deck edit's LEARN), and its unlock and experience rules.</summary>
 public class LearnSkillTests
 {
     // Tree rows of the data: node 10 (card 10) needs card 0, node 11 (card 11) needs card 10; both

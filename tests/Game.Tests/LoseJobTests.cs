@@ -5,7 +5,7 @@ using UnityEngine.InputSystem;
 using Xunit;
 using Part = PartController.ePartType;
 
-/// <summary>J3 (the gallery) and J33 (the defeat scene of stage 0).</summary>
+/// <summary>The gallery and the defeat scene of stage 0.</summary>
 public class LoseJobTests
 {
     /// <summary>A run whose user file records lost stages before the boot reads it.</summary>
@@ -20,7 +20,7 @@ public class LoseJobTests
         return scene;
     }
 
-    /// <summary>The defeat scene after a lost stage-0 run (J25's path: back_index 0).</summary>
+    /// <summary>The defeat scene after a lost stage-0 run (back_index 0).</summary>
     internal static GameScene OpenDefeatScene()
     {
         var scene = new GameScene();
@@ -56,7 +56,7 @@ public class LoseJobTests
         return darkest;
     }
 
-    /// <summary>J3: only entry 0 unlocks; it replays the stage-0 defeat and comes back to the title with the gallery open.</summary>
+    /// <summary>Gallery: only entry 0 unlocks; it replays the stage-0 defeat and comes back to the title with the gallery open.</summary>
     [Fact]
     public void Gallery_replays_a_recorded_defeat_and_returns_to_the_gallery()
     {
@@ -80,7 +80,7 @@ public class LoseJobTests
         Assert.Empty(scene.Errors);
     }
 
-    /// <summary>J33: the stage-0 lose talk plays with its speakers, sprites, Z move and fade; CANCEL hides the box; the end opens the hub.</summary>
+    /// <summary>The stage-0 lose talk plays with its speakers, sprites, Z move and fade; CANCEL hides the box; the end opens the hub.</summary>
     [Fact]
     public void Defeat_scene_plays_the_stage_0_lose_talk_then_opens_the_hub()
     {
@@ -116,7 +116,7 @@ public class LoseJobTests
         Assert.Empty(scene.Errors);
     }
 
-    /// <summary>J33: the SAVE key skips the scene after a confirm; declining goes on with it.</summary>
+    /// <summary>In the defeat scene the SAVE key skips the scene after a confirm; declining goes on with it.</summary>
     [Fact]
     public void Save_key_skips_the_defeat_scene_after_a_confirm()
     {

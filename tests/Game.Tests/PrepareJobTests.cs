@@ -55,7 +55,7 @@ internal static class Hub
     internal static string SystemText(int id) => SingletonMonobehaviour<TextAssetManager>.instance.GetSystemMessage(id);
 }
 
-/// <summary>The prepare hub's jobs (J7–J11, J14, J15), played through the hub's map buttons.</summary>
+/// <summary>The prepare hub's jobs, played through the hub's map buttons.</summary>
 public class PrepareJobTests
 {
     private static readonly B[] VillageButtons =
@@ -133,7 +133,7 @@ public class PrepareJobTests
 
         Hub.Choose(scene, B.HOME);
         Assert.Equal(Part.TALK, scene.Part);
-        // J31: with auto-advance on, the talk goes through its lines and ends by itself.
+        // With auto-advance on, the talk goes through its lines and ends by itself.
         scene.Press("TabChange");
         for (int frame = 0; frame < 3600 && scene.Part == Part.TALK; frame++) EngineLoop.Step();
         scene.Settle();
@@ -178,7 +178,7 @@ public class PrepareJobTests
         Assert.Equal(0, SingletonMonobehaviour<StageManager>.instance.stage_id);
         Assert.False(Sneaking_Part._is_memory);
 
-        // Leaving a stage comes back through ChangePart(PREPARE), which autosaves first (J29), without the stage.
+        // Leaving a stage comes back through ChangePart(PREPARE), which autosaves first, without the stage.
         Assert.False(File.Exists(Path.Combine(scene.dataPath, "Save/AutoSaveData/SlotSaveData.json")));
         scene.Player._progressData.SetEventProgress(5);
         SingletonMonobehaviour<PartController>.instance.ChangePart(Part.PREPARE);

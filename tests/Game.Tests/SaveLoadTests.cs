@@ -6,7 +6,7 @@ using B = Prepare_ButtonMenu.ePrepareButtonType;
 using Part = PartController.ePartType;
 
 /// <summary>
-/// Save slots: J15's save branch (prepare system menu), J2 (load from the title), and the round trip of
+/// Save slots: the save branch of the prepare system menu, loading from the title, and the round trip of
 /// PlayerSaveData that they rest on.
 /// </summary>
 public class SaveLoadTests
@@ -34,7 +34,7 @@ public class SaveLoadTests
     static string SlotText(SelectSaveSlot_Menu menu, int slot, string field) =>
         Hub.Field<TMPro.TextMeshProUGUI>(Hub.Field<SelectSaveSlotButton[]>(menu, "_selectSaveSlotButton")[slot], field).text;
 
-    /// <summary>J15 save: SYSTEM → SAVE_DATA writes the slot under the cursor; the autosave slot 0 is refused.</summary>
+    /// <summary>Save: SYSTEM → SAVE_DATA writes the slot under the cursor; the autosave slot 0 is refused.</summary>
     [Fact]
     public void Prepare_system_menu_saves_into_a_slot_but_not_into_the_autosave_slot()
     {
@@ -62,7 +62,7 @@ public class SaveLoadTests
         Assert.Empty(scene.Errors);
     }
 
-    /// <summary>J2: LOAD_GAME lists the slots, refuses an empty one, and loads a saved one into the hub.</summary>
+    /// <summary>LOAD_GAME lists the slots, refuses an empty one, and loads a saved one into the hub.</summary>
     [Fact]
     public void Title_load_refuses_an_empty_slot_and_continues_a_saved_one_in_the_hub()
     {

@@ -5,7 +5,7 @@ using UnityEngine.Localization.Settings;
 using Xunit;
 using Part = PartController.ePartType;
 
-/// <summary>J4: the system window opened from the title, and the bounds of its settings.</summary>
+/// <summary>The system window opened from the title, and the bounds of its settings.</summary>
 public class SettingsTests
 {
     static float Volume(string source) =>

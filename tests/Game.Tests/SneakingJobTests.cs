@@ -146,7 +146,7 @@ internal static class Stage
     }
 }
 
-/// <summary>The SNEAKING part on stage 0 (J17–J31), played through its menus and keys.</summary>
+/// <summary>The SNEAKING part on stage 0, played through its menus and keys.</summary>
 public class SneakingJobTests
 {
     // Kept for the save/load tests, which reach a stage through these (Stage has the same).
@@ -486,7 +486,7 @@ public class SneakingJobTests
         int cost = player.cost;
         int area = player._playerAriaNode._aria_id;
 
-        // A checkpoint (J29) writes the autosave slot; the title's LOAD_GAME on slot 0 resumes the stage (J2).
+        // A checkpoint writes the autosave slot; the title's LOAD_GAME on slot 0 resumes the stage.
         GameDataManager.instance.CheckPointSave();
         Assert.Equal(0, SaveLoadTests.ReadSlot(scene, 0)._sneakingSaveData._current_stage_id);
         PartController.instance.ChangePart(Part.TITLE, new OpenTitlePartData(false));

@@ -4,7 +4,7 @@ using AreaType = Aria_MasterData.eAriaNodeType;
 using Buff = GrantBuff.eBuffType;
 
 /// <summary>
-/// The world turn's rules (J22, J23): encounters and their maximums, enemy movement, heal and trap
+/// The world turn's rules: encounters and their maximums, enemy movement, heal and trap
 /// areas, regeneration and buff countdown, the hide gauge's drift, and the enemies' skill choice.
 /// </summary>
 public class TurnRuleTests

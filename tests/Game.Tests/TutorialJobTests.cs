@@ -8,7 +8,7 @@ using Step = TutorialProgressState.eTutorialProgressType;
 using MenuType = TutorialProgressState.eOperatableMenuType;
 
 /// <summary>
-/// J32 the tutorial, opened as the hub's TUTORIAL button does after a new game's default data, and
+/// The tutorial, opened as the hub's TUTORIAL button does after a new game's default data, and
 /// played as the player does: the decision key on a message, otherwise the cursor moved to the step's
 /// button in the step's menu and the decision key.
 /// </summary>
