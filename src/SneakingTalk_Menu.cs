@@ -1,7 +1,6 @@
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using TMPro;
-using TMD_TMP = TMPro.TextMeshProUGUI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,7 +17,7 @@ public class SneakingTalk_Menu : MenuBase
     private RectTransform[] _textTailRect;
     private Image[] _textboxImage;
     private Image[] _textboxTail;
-    private TMD_TMP[] _textboxText;
+    private TextMeshProUGUI[] _textboxText;
     private RectTransform[] _textboxTextRect;
 
     [SerializeField] private Vector2[] _leftTextBoxParentPivots;
@@ -52,7 +51,7 @@ public class SneakingTalk_Menu : MenuBase
         _textboxParentRect = new RectTransform[arrayCount];
         _textTailRect = new RectTransform[arrayCount];
         _textboxTextRect = new RectTransform[arrayCount];
-        _textboxText = new TMD_TMP[arrayCount];
+        _textboxText = new TextMeshProUGUI[arrayCount];
         for (int i = 0; i < arrayCount; i++)
         {
             var textbox = _textboxObj[i];
@@ -62,7 +61,7 @@ public class SneakingTalk_Menu : MenuBase
             _textboxParentRect[i] = textbox.gameObject.GetComponent<RectTransform>();
             _textboxRect[i] = textbox.gameObject.transform.GetChild(0).GetComponent<RectTransform>();
             _textTailRect[i] = textbox.gameObject.transform.GetChild(1).GetComponent<RectTransform>();
-            _textboxText[i] = _textboxImage[i].gameObject.transform.GetChild(0).GetComponent<TMD_TMP>();
+            _textboxText[i] = _textboxImage[i].gameObject.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
             _textboxTextRect[i] = _textboxText[i].GetComponent<RectTransform>();
             _useTextbox[i] = false;
         }
