@@ -16,7 +16,7 @@ public class LoseTalkEvent_MasterData : MasterData_Base
     {
         // Overwrites the field with the sorted array, so the sort persists after the call.
         // GetTalkData indexes this sorted order only after this has run.
-        datas = datas.OrderBy(x => (int)x._sort_id).ToArray();
+        datas = datas.OrderBy(x => x._sort_id).ToArray();
         return datas;
     }
     public LoseTalkEventData GetTalkData(int sort_id)

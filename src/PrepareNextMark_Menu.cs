@@ -45,8 +45,8 @@ public class PrepareNextMark_Menu : MenuBase
         // まず出現条件を満たしているのを抜き出して
         var progressmanager = SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._progressData;
         // 現在のイベントの状況を取得
-        int chapter = (int)progressmanager._chapter;
-        int eventProgress = (int)progressmanager._event_progress;
+        int chapter = progressmanager._chapter;
+        int eventProgress = progressmanager._event_progress;
         int place_type = (int)progressmanager._placeType;
 
         // 現在の場所で発生する、ボタンを出現させるイベントのIDを抜き出し

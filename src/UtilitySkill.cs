@@ -66,7 +66,7 @@ public class UtilitySkill
                 // Only the first remaining target's HP is checked, yet the bonus then applies to
                 // every target and every hit.
                 IDamage weakTarget = targets_id[0] == -1
-                    ? (IDamage)SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore._damage
+                    ? SingletonMonobehaviour<StageManager>.instance._ariaNodeManager._playerCore._damage
                     : enemyCores[targets_id[0]]._damage;
                 if (weakTarget.GetCurrentHP() <= skillData._param[1])
                 {
@@ -384,7 +384,7 @@ public class UtilitySkill
 
             SingletonMonobehaviour<SneakingDirectionPlayController>.instance.AddDirectionPlayData(
                 new DirectionDisplayDamageData(2, targets_id,
-                null as int[], null as int[], skillData._effect_value, DirectionDisplayDamageData.eDamageType.BAD_STATE_HEAL, null));
+                null, null, skillData._effect_value, DirectionDisplayDamageData.eDamageType.BAD_STATE_HEAL, null));
 
             for (int i = 0; i < badStateTypes.Length; i++)
             {
