@@ -236,10 +236,10 @@ public class Memory_ButtonMenu : ButtonMenuBase
         var prepareButtonDatas = new PrepareButton_MasterData.PrepareButtonData[(int)eMemoryButtonType.BACK];
         for (int button_id = 0; button_id < prepareButtonDatas.Length; button_id++)
         {
-            // Memory entries sit at a fixed offset of 14 in ePrepareButtonType, so button 0 reads
+            // Memory entries start at GRASSLAND (14) in ePrepareButtonType, so button 0 reads
             // entry 14, button 6 reads entry 20. This loop covers stage buttons only, so BACK's
             // slot is not read.
-            int prepare_button_id = button_id + 14;
+            int prepare_button_id = button_id + (int)ePrepareButtonType.GRASSLAND;
             prepareButtonDatas[button_id] = SingletonMonobehaviour<MasterDataManager>.instance.GetMasterData<PrepareButton_MasterData>().GetData((ePrepareButtonType)prepare_button_id);
         }
 
