@@ -147,9 +147,9 @@ public class Prepare_ButtonMenu : ButtonMenuBase
 		case ePrepareButtonType.FOREST:
 		case ePrepareButtonType.CLONE_FACILITY:
 		case ePrepareButtonType.CASTLE:
-			// Stage ids are the enum value minus 14, so GRASSLAND maps to 0 and CASTLE to 6.
+			// Stage ids count from GRASSLAND, so GRASSLAND maps to 0 and CASTLE to 6.
 			// Inserting or reordering entries from GRASSLAND onward shifts every stage id.
-			ChangeSneakingPart((int)(buttonType - 14));
+			ChangeSneakingPart(buttonType - ePrepareButtonType.GRASSLAND);
 			break;
 		}
 	}
