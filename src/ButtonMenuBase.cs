@@ -660,6 +660,8 @@ public abstract class ButtonMenuBase : MenuBase
 
 		Vector2Int buttonCount = CalculateButtonCount(_buttons_column, final_button_count);
         int last_row_button_count = CalculateLastRowButtonCount(final_button_count, _buttons_column);
+        // The grid slot of a button index, row by row.
+        Vector2 GridPosition(int index) => new Vector2(index % buttonCount.y * _buttonDistance.x, -(index / buttonCount.y) * _buttonDistance.y);
         // Appending places each new button at its own grid slot, using the pitch from the last
         // CreateButtons(int).
         if(insert_index == -1 || _buttons.Count == insert_index)
@@ -670,7 +672,7 @@ public abstract class ButtonMenuBase : MenuBase
                 GameObject obj = UtilityExpand.Instantiate(_buttonPrefab, _buttonParentTr);
                 RectTransform objRect = obj.GetComponent<RectTransform>();
 
-                objRect.anchoredPosition = new Vector2(index % buttonCount.y * _buttonDistance.x, -(index / buttonCount.y) * _buttonDistance.y);
+                objRect.anchoredPosition = GridPosition(index);
 
 
                 this._buttons.Add(obj);
@@ -690,7 +692,7 @@ public abstract class ButtonMenuBase : MenuBase
                 // New buttons take over the positions of the buttons they displace, or grid slots
                 // past the old end. The indexes here still refer to the list before insertion.
                 int index = i + insert_index;
-                add_objsRect[i].anchoredPosition = index < _buttonRectTransforms.Count ? _buttonRectTransforms[index].anchoredPosition : new Vector2(index % buttonCount.y * _buttonDistance.x, -(index / buttonCount.y) * _buttonDistance.y);
+                add_objsRect[i].anchoredPosition = index < _buttonRectTransforms.Count ? _buttonRectTransforms[index].anchoredPosition : GridPosition(index);
             }
 
             //最大値を取得
@@ -706,7 +708,7 @@ public abstract class ButtonMenuBase : MenuBase
                 int index = i + add_button_count;
                 // The tail buttons are given grid slots one insert-count further along, beyond the
                 // old end.
-                _buttonRectTransforms[i].anchoredPosition = new Vector2(index % buttonCount.y * _buttonDistance.x, -(index / buttonCount.y) * _buttonDistance.y);
+                _buttonRectTransforms[i].anchoredPosition = GridPosition(index);
               
             }
 
