@@ -176,17 +176,8 @@ public class SortFilter_Menu : ButtonMenuBase
     {
         // A copy of the data object gets passed on, so later toggles here don't change the card
         // menu's current settings until the next Apply.
-        _possessionCardMenu.ApplySortFilter(CopySortFilterData(_sortFilterData));
+        _possessionCardMenu.ApplySortFilter(_sortFilterData.Copy());
         CloseMenu();
-    }
-    private static DeckCardSortFilterData CopySortFilterData(DeckCardSortFilterData source)
-    {
-        var copy = new DeckCardSortFilterData();
-        copy.SelectedCosts = new HashSet<int>(source.SelectedCosts);
-        copy.SelectedColors = new HashSet<DeckCardSortFilterData.eCardColorType>(source.SelectedColors);
-        copy.SelectedSkillEffects = new HashSet<DeckCardSortFilterData.eSkillEffectType>(source.SelectedSkillEffects);
-        copy.CurrentSortType = source.CurrentSortType;
-        return copy;
     }
     protected override void DoCancel()
     {
@@ -341,6 +332,17 @@ public class DeckCardSortFilterData
     {
         if (SelectedSkillEffects.Contains(effect)) SelectedSkillEffects.Remove(effect);
         else SelectedSkillEffects.Add(effect);
+    }
+
+    /// <summary> A copy with its own sets, so toggles on either side leave the other as it is. </summary>
+    public DeckCardSortFilterData Copy()
+    {
+        var copy = new DeckCardSortFilterData();
+        copy.SelectedCosts = new HashSet<int>(SelectedCosts);
+        copy.SelectedColors = new HashSet<eCardColorType>(SelectedColors);
+        copy.SelectedSkillEffects = new HashSet<eSkillEffectType>(SelectedSkillEffects);
+        copy.CurrentSortType = CurrentSortType;
+        return copy;
     }
 
     public void ResetToDefault()
