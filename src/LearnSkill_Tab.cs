@@ -137,7 +137,7 @@ public class LearnSkill_Tab : ButtonMenuBase, ITabComponent
         //スキルIDからボタンID取得
         SkillTree_MasterData.SkillTreeData skillTreeData = SingletonMonobehaviour<MasterDataManager>.instance.GetMasterData<SkillTree_MasterData>().GetData(_select_button_index);
 
-        int card_id = 0;
+        int card_id = skillTreeData._id;
         Card card = SingletonMonobehaviour<CardManager>.instance.GetCard(card_id);
         PlayerData playerData = SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData;
         int possession_card = playerData._possessionCardData._possession_cards[card_id];
@@ -234,7 +234,7 @@ public class LearnSkill_Tab : ButtonMenuBase, ITabComponent
         {
             SkillTree_MasterData.SkillTreeData skillTreeData = skillTreeDatas[i];
 
-            Card card = null;
+            Card card = SingletonMonobehaviour<CardManager>.instance.GetCard(skillTreeData._id);
 
             //カードをセット
             Image[] _card_images = new Image[3];
@@ -302,7 +302,7 @@ public class LearnSkill_Tab : ButtonMenuBase, ITabComponent
             bool isAnlock = true;
             for (int j = 0; j < skillTreeData._anlock_button_ids.Length; j++)
             {
-                int cardID = 0;
+                int cardID = skillTreeDatas[skillTreeData._anlock_button_ids[j]]._id;
                 if (possessionCards[cardID] == 0)
                 {
                     isAnlock = false;
@@ -328,7 +328,7 @@ public class LearnSkill_Tab : ButtonMenuBase, ITabComponent
 
     private void UpdatePossessionCardText(int button_id)
     {
-        int id = 0;
+        int id = button_id;
         _possessionCardText[button_id].text = "×" + SingletonMonobehaviour<GameDataManager>.instance._currentPlayerData._possessionCardData._possession_cards[id];
     }
 
@@ -340,7 +340,7 @@ public class LearnSkill_Tab : ButtonMenuBase, ITabComponent
 
     private void UpdateCardText()
     {
-        int id = 0;
+        int id = _select_button_index;
         Card card = SingletonMonobehaviour<CardManager>.instance.GetCard(id);
         _cardTextMenu.SetCardData(card);
     }
