@@ -116,9 +116,6 @@ public class Title_Menu : ButtonMenuBase
 
     protected override void ChangeSelectButton()
     {
-        // Runs before the range check below, so an out-of-range index reaches _buttons here first.
-        _selectButtonFramePrepareMenu.SetParentTr(_buttons[_select_button_index]);
-
         int size = _buttons.Count;
         if (size == 0)
         {
@@ -134,6 +131,8 @@ public class Title_Menu : ButtonMenuBase
         {
             _select_button_index = size - 1;
         }
+
+        _selectButtonFramePrepareMenu.SetParentTr(_buttons[_select_button_index]);
 
         var rectTransform_selected = _buttonRectTransforms[_select_button_index];
         
